@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Text;
+using System.Windows.Forms;
+using Norrozo;
+
+namespace RunnerConnect
+{
+    public partial class AnagraficaGruppoPazienti : Form
+    {
+        /// <summary>
+        /// modifica/crea un gruppo
+        /// </summary>
+        public GruppoPazienti EditingGruppo { get; set; }
+
+        /// <summary>
+        /// gestione anagrafica
+        /// </summary>
+        public RunnerKernel Engine { get; set; }
+
+        /// <summary>
+        /// modalità selezione paziente nella scheda
+        /// </summary>
+        public bool SelectionMode { get; set; }
+
+        /// <summary>
+        /// il paziente selezionato nella scheda
+        /// </summary>
+        public Paziente SelectedPaziente { get; set; }
+
+        /// <summary>
+        /// Filter key read by UpdateListaPazienti: only "all" and "actives" are tested there, so
+        /// any other value, "inactives" included, shows patients whose StatoPaziente is false.
+        /// </summary>
+        public string PazientiDaMostrare = "actives";
+
+        public AnagraficaGruppoPazienti()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// aggiorna la lista dei pazienti
+        /// </summary>
+        private void AnagraficaGruppoPazienti_Load(object sender, EventArgs e)
+        {
+            // Load may run again if the form is shown more than once, so the list is cleared and
+            // columns are only added while fewer than two exist.
+            listViewPazienti.Items.Clear();
+
+            listViewPazienti.CheckBoxes = true;
+
+            if (listViewPazienti.Columns.Count < 2)
+            {
+                listViewPazienti.Columns.Add(Engine.Dictionary.Text("ID"), -1, HorizontalAlignment.Left);
+                listViewPazienti.Columns.Add(Engine.Dictionary.Text("Surname"), -1, HorizontalAlignment.Left);
+                listViewPazienti.Columns.Add(Engine.Dictionary.Text("Name"), -1, HorizontalAlignment.Left);
+                listViewPazienti.Columns.Add(Engine.Dictionary.Text("Machine Name"), -1, HorizontalAlignment.Left);
+            }
+
+            this.Text = Engine.Dictionary.Text("Patients Groups");
+            lblGruppoId.Text = Engine.Dictionary.Text("Group ID");
+            lblNomeGruppo.Text = Engine.Dictionary.Text("Group Name");
+            lblMostraPazienti.Text = Engine.Dictionary.Text("Show Patients");
+            rdbTutti.Text = Engine.Dictionary.Text("All");
+            rdbAttivi.Text = Engine.Dictionary.Text("Actives");
+            rdbDisattivi.Text = Engine.Dictionary.Text("Not Actives");
+
+            // EditingGruppo must be set before the form loads; a null group throws here.
+            txtGruppoId.Text = EditingGruppo.ID;
+            // A group that already has a name keeps it: the name box becomes read-only and OK only
+            // rewrites the member list.
+            if (!String.IsNullOrEmpty(EditingGruppo.NomeGruppo))
+            {
+                txtNomeGruppo.Text = EditingGruppo.NomeGruppo;
+                txtNomeGruppo.ReadOnly = true;
+            }
+            else
+            {
+                txtNomeGruppo.Text = "";
+                txtNomeGruppo.ReadOnly = false;
+            }
+
+            buttonOk.Text = Engine.Dictionary.Text("OK");
+            buttonCancel.Text = Engine.Dictionary.Text("Cancel");
+
+
+            // Filled with the current filter, which starts as "actives" to match rdbAttivi being
+            // checked in the designer.
+            UpdateListaPazienti(PazientiDaMostrare);
+        }
+
+        private void UpdateListaPazienti(string stato)
+        {
+            // Stays false for "inactives" and for any unknown key, so those select patients whose
+            // StatoPaziente is false.
+            bool statoBene = false;
+            if (stato == "actives")
+            {
+                statoBene = true;
+            }
+
+            listViewPazienti.Items.Clear();
+
+            foreach (Paziente p in Engine.Anagrafica)
+            {
+                // "all" skips the state test; otherwise the patient state must equal the wanted
+                // flag.
+                if (stato == "all" || statoBene == p.StatoPaziente)
+                {
+                    var i = new ListViewItem(p.ID);
+
+                    i.ImageIndex = 0;
+                    // Ticks are rebuilt from EditingGruppo.ListaPazienti, so ticks changed on
+                    // screen are lost when the filter changes before OK.
+                    i.Checked = IsPatientInGroup(p);
+
+                    i.SubItems.Add(p.Cognome);
+                    i.SubItems.Add(p.Nome);
+                    // Throws if a patient has no assigned machine name, since Trim is called on it
+                    // directly.
+                    i.SubItems.Add(p.NomeMacchinaAssegnata.Trim());
+
+                    listViewPazienti.Items.Add(i);
+                }
+            }
+
+            // Columns fit their header text, not the row contents.
+            listViewPazienti.AutoResizeColumns(ColumnHeaderAutoResizeStyle.HeaderSize);
+        }
+
+        private bool IsPatientInGroup(Paziente p)
+        {
+            // Members are stored as IDs joined by '|', e.g. "P1|P7|P9"; an exact match of the
+            // whole ID is needed, so "P1" does not match "P10".
+            if (String.IsNullOrEmpty(EditingGruppo.ListaPazienti))
+                return false;
+            else if (Array.IndexOf(EditingGruppo.ListaPazienti.Split('|'), p.ID) >= 0)
+                return true;
+
+            return false;
+        }
+
+        private void buttonOk_Click(object sender, EventArgs e)
+        {
+            // buttonOk has DialogResult OK, so the dialog closes even when the name is empty and
+            // only the message is shown.
+            if (!String.IsNullOrEmpty(txtNomeGruppo.Text))
+            {
+                if (!String.IsNullOrEmpty(EditingGruppo.NomeGruppo))
+                {
+                    // Builds "A|B|C" from the checked rows only; patients hidden by the current
+                    // filter are dropped from the group.
+                    StringBuilder ids = new StringBuilder();
+                    string delimiter = string.Empty;
+
+                    foreach (var item in listViewPazienti.Items)
+                    {
+                        ListViewItem item1 = (ListViewItem)item;
+                        if (item1.Checked)
+                        {
+                            ids.Append(delimiter);
+                            ids.Append(item1.Text);
+                            delimiter = "|";
+                        }
+                    }
+
+                    EditingGruppo.ListaPazienti = ids.ToString();
+                }
+                else
+                {
+                    StringBuilder ids = new StringBuilder();
+                    string delimiter = string.Empty;
+
+                    foreach (var item in listViewPazienti.Items)
+                    {
+                        ListViewItem item1 = (ListViewItem)item;
+                        if (item1.Checked)
+                        {
+                            ids.Append(delimiter);
+                            ids.Append(item1.Text);
+                            delimiter = "|";
+                        }
+                    }
+
+                    EditingGruppo.NomeGruppo = txtNomeGruppo.Text;
+                    EditingGruppo.ListaPazienti = ids.ToString();
+                }
+            }
+            else
+            {
+                MessageBox.Show(Engine.Dictionary.Text("Group name is empty."), Engine.Dictionary.Text("Attention!!!"), MessageBoxButtons.OK, MessageBoxIcon.Stop);
+            }
+        }
+
+        private void rdbTutti_CheckedChanged(object sender, EventArgs e)
+        {
+            // CheckedChanged fires both for the button turning on and the one turning off, so the
+            // list may be rebuilt twice per click.
+            PazientiDaMostrare = "all";
+            UpdateListaPazienti(PazientiDaMostrare);
+        }
+
+        private void rdbAttivi_CheckedChanged(object sender, EventArgs e)
+        {
+            PazientiDaMostrare = "actives";
+            UpdateListaPazienti(PazientiDaMostrare);
+        }
+
+        private void rdbDisattivi_CheckedChanged(object sender, EventArgs e)
+        {
+            PazientiDaMostrare = "inactives";
+            UpdateListaPazienti(PazientiDaMostrare);
+        }
+    }
+}
