@@ -223,7 +223,7 @@ namespace Norrozo
         public void SetImage( string filename )
         {
             //Load Image
-            Image=new Bitmap( filename );
+            Image=new Bitmap( filename.Replace('\\', System.IO.Path.DirectorySeparatorChar) );
 
             InitImageAttributes(Color.FromArgb(0,255,0));
 

@@ -1,6 +1,5 @@
 using System;
 using Norrozo;
-using JalbeLio;
 using System.Diagnostics;
 using System.Drawing.Printing;
 using System.Net.NetworkInformation;

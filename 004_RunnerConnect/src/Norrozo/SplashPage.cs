@@ -22,7 +22,7 @@ namespace Norrozo
             // target, so the splash leaves on its own.
             sha01.ShapeAnimations.Add(new PulseAnimation(0.01f, DotLangCmdHelper.PageCmd("main", "menu"), Engine.MainDot));
             sha01.ShapePositioners.Add(new CenterPositioner(ClientRectangle));
-            PageShapes.Add(sha01);
+            PageShapes.add(sha01);
         }
     }
 }

@@ -1059,7 +1059,7 @@ namespace RunnerConnect
             while (DateTime.Now < stopTime)
             {
                 int stopCount = 0;
-                foreach (var dot in RunnerDots)
+                foreach (Dot dot in RunnerDots)
                 {
                     var res = Engine.MainBroker.SendCommand(DotLangCmdFluent.Cmd("GET").Param("res", dot.Name + "/" + "Stopped").Get());
                     if (res == "1")

@@ -1,0 +1,22 @@
+#!/bin/bash
+# Builds every project and runs every test project under Mono, each from its own output folder
+# through a copy of mono-sgen (see README: the programs keep their files beside MainModule).
+set -u
+cd "$(dirname "$0")"
+dotnet build RunnerConnect.sln -v q -nologo || exit 1
+runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)
+status=0 passed=0 failed=0
+for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
+  dir=$(dirname "$dll")
+  cp "$(readlink -f "$(command -v mono-sgen)")" "$dir/mono-sgen"
+  out=$(cd "$dir" && LANG=it_IT.UTF-8 MONO_IOMAP=all xvfb-run -a ./mono-sgen "$runner" "$(basename "$dll")" -noshadow 2>&1)
+  rc=$?
+  echo "$out"
+  [ $rc -ne 0 ] && status=1
+  total=$(echo "$out" | sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\).*/\1 \2 \3/p' | tail -1)
+  [ -z "$total" ] && { status=1; continue; }
+  set -- $total
+  passed=$((passed + $1 - $2 - $3)); failed=$((failed + $2 + $3))
+done
+echo "tests: $passed passed, $failed failed"
+exit $status
