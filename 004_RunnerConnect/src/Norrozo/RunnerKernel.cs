@@ -335,7 +335,7 @@ namespace Norrozo
                 string content;
                 content = "";
                 // A treadmill line holds type, code, name, maximum speed, minimum incline and
-                // maximum incline. A bike line holds type, code, name, maximum speed and maximum
+                // maximum incline. A bike line holds type, code, name, minimum watts and maximum
                 // watts, and each line ends with ";".
                 content += "Treadmill;1;MTR;200;0;160;\n";
                 content += "Treadmill;2;MTJ;200;0;160;\n";
@@ -434,7 +434,7 @@ namespace Norrozo
                 }
                 else
                 {
-                    content += string.Format("Bike;{0};{1};{2};{3};\n", item.Code, item.Name, item.SpeedMax, item.WattMax);
+                    content += string.Format("Bike;{0};{1};{2};{3};\n", item.Code, item.Name, item.WattMin, item.WattMax);
                 }
             }
             FilesManagement.WriteContentAsFile(fMachinesList, content);
