@@ -68,8 +68,11 @@ namespace BeldaLix {
 			// "var_" prefix becomes a variable.
 			string dotName = cmd.Parameters["dot"].ToString();
 			int n = 0;
-			// A fresh memento replaces the stored one below, so its queued commands are dropped.
+			// A fresh memento replaces the stored one below; it keeps the commands queued for the dot.
 			DotMemento m = new DotMemento();
+			if (DotMementos.ContainsKey(dotName)) {
+				m.Commands = ((DotMemento)DotMementos[dotName]).Commands;
+			}
 
 			foreach (string p in cmd.Parameters.Keys) {
 				if (p.StartsWith("var_")) {
