@@ -14,7 +14,7 @@ for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
   echo "$out"
   [ $rc -ne 0 ] && status=1
   total=$(echo "$out" | sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\).*/\1 \2 \3/p' | tail -1)
-  [ -z "$total" ] && { status=1; continue; }
+  [ -z "$total" ] && { status=1; failed=$((failed + 1)); continue; }
   set -- $total
   passed=$((passed + $1 - $2 - $3)); failed=$((failed + $2 + $3))
 done

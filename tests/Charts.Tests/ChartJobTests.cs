@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using RunnerConnect;
+using Xunit;
+
+namespace Charts.Tests
+{
+    /// <summary>
+    /// The chart window's jobs, driven through its buttons, each on a patient of its own.
+    /// </summary>
+    public class ChartJobTests
+    {
+        static readonly DateTime TreadmillStart = new DateTime(2024, 3, 5, 10, 15, 0);
+        static readonly DateTime BikeStart = new DateTime(2024, 3, 12, 9, 0, 30);
+
+        [Fact]
+        public void AddingATestChartsItsSpeedElevationOrWattAndBpm()
+        {
+            using (var w = new ChartWindow("0101", "Bianchi"))
+            {
+                string treadmill = w.WriteTest("Treadmill", "Cardio", TreadmillStart, 30);
+                string bike = w.WriteTest("Bike", "Cardio", BikeStart, 30);
+                w.Show();
+
+                // The list is in date order: the treadmill test, then the bike one.
+                w.Control<ComboBox>("cmbEsercizio").SelectedIndex = 0;
+                w.Control<Button>("btnAdd").PerformClick();
+                w.Control<ComboBox>("cmbEsercizio").SelectedIndex = 1;
+                w.Control<Button>("btnAdd").PerformClick();
+
+                Assert.Equal(new[] { "001", "002" }, w.Charts.Select(c => c.Name));
+                Chart first = w.Charts[0], second = w.Charts[1];
+                Assert.Equal(ChartWindow.Column(treadmill, "Speed"), ChartWindow.Values(first, "Speed"));
+                Assert.Equal(ChartWindow.Column(treadmill, "Elevation"), ChartWindow.Values(first, "Elevation"));
+                Assert.Equal(ChartWindow.Column(treadmill, "Bpm"), ChartWindow.Values(first, "Bpm"));
+                Assert.Equal(ChartWindow.Column(bike, "Watt"), ChartWindow.Values(second, "Watt"));
+                Assert.Equal(ChartWindow.Column(bike, "Bpm"), ChartWindow.Values(second, "Bpm"));
+                Assert.Equal("00:00:05", second.Series["Watt"].Points[0].AxisLabel);
+            }
+        }
+
+        [Fact]
+        public void TrendOfEachMachineGivesOnePointATest()
+        {
+            using (var w = new ChartWindow("0102", "Verdi"))
+            using (var dialogs = new Dialogs())
+            {
+                string treadmill = w.WriteTest("Treadmill", "Cardio", TreadmillStart, 30);
+                string bike = w.WriteTest("Bike", "Cardio", BikeStart, 30);
+                w.Show();
+                bool pickTreadmill = false;
+                dialogs.On<frmSceltaExPerTrend>(d =>
+                {
+                    if (pickTreadmill)
+                        ((RadioButton)d.Controls["rdbTappeto"]).PerformClick();
+                    ((Button)d.Controls["buttonOk"]).PerformClick();
+                });
+
+                // The dialog lists one machine's tests, Bike first; the trend has a point for each.
+                w.Control<Button>("btnTrend").PerformClick();
+                Chart chart(string name) => w.Charts.Single(c => c.Name == "TRENDLINE" + name);
+                Assert.Equal(new[] { ChartWindow.Column(bike, "Watt").Max() }, ChartWindow.Values(chart("Watt"), "Watt"));
+                Assert.Equal(new[] { ChartWindow.Column(bike, "Bpm").Max() }, ChartWindow.Values(chart("Bpm"), "Bpm"));
+                Assert.Equal("12/03/2024", chart("Bpm").Series["Bpm"].Points[0].AxisLabel);
+
+                pickTreadmill = true;
+                w.Control<Button>("btnTrend").PerformClick();
+                Assert.Equal(new[] { ChartWindow.Column(treadmill, "Speed").Max() }, ChartWindow.Values(chart("Speed"), "Speed"));
+                Assert.Equal(new[] { ChartWindow.Column(treadmill, "Elevation").Max() }, ChartWindow.Values(chart("Elevation"), "Elevation"));
+                Assert.Equal(new[] { ChartWindow.Column(treadmill, "Bpm").Max() }, ChartWindow.Values(chart("Bpm"), "Bpm"));
+            }
+        }
+
+        [Fact]
+        public void FcMaxEditRewritesTheBpmColumnAndKeepsTheOriginal()
+        {
+            using (var w = new ChartWindow("0103", "Neri"))
+            using (var dialogs = new Dialogs())
+            {
+                w.WriteTest("Treadmill", "Cardio", TreadmillStart, 30);
+                string bike = w.WriteTest("Bike", "Cardio", BikeStart, 30);
+                string original = File.ReadAllText(bike);
+                w.Show();
+                dialogs.On<frmSceltaExPerTrend>(d =>
+                {
+                    ((ListView)d.Controls["listViewEseriziSel"]).Items[0].Selected = true;
+                    ((Button)d.Controls["btnEditFCmax"]).PerformClick();
+                    ((Button)d.Controls["buttonCancel"]).PerformClick();
+                }).On<frmModificaFCmax>(d =>
+                {
+                    d.Controls["txtValoreNuovo"].Text = "140";
+                    ((Button)d.Controls["buttonOk"]).PerformClick();
+                });
+
+                w.Control<Button>("btnTrend").PerformClick();
+
+                Assert.Equal(original, File.ReadAllText(bike + ".sav"));
+                Assert.Equal(ChartWindow.Column(bike + ".sav", "Bpm").Select(v => Math.Min(v, 140)), ChartWindow.Column(bike, "Bpm"));
+                Assert.Equal(ChartWindow.Column(bike + ".sav", "Watt"), ChartWindow.Column(bike, "Watt"));
+            }
+        }
+
+        [Fact]
+        public void ImportingACsvWritesItConvertedUnderTestCsv()
+        {
+            using (var w = new ChartWindow("0104", "Russo"))
+            using (var dialogs = new Dialogs())
+            {
+                // A bike's own export: seconds, then watt, rpm, kcal, bpm and distance in fields
+                // 2 to 6, with decimal commas.
+                string export = Path.Combine(ChartWindow.Folder, "export-0104.csv");
+                File.WriteAllLines(export, new[] { "sec;level;watt;rpm;kcal;bpm;distance;a;b;c" }
+                    .Concat(Enumerable.Range(1, 24).Select(i => $"{5 * i};2;{40 + i};{60 + i % 3};{i},5;{90 + i};{i * 12},4;0;0;0")));
+                w.Show();
+                dialogs.OnFileDialog(export).On<frmInfoCsv>(d =>
+                {
+                    d.txtNomeTest.Text = "Importato";
+                    d.dtpDataOraTest.Value = new DateTime(2024, 4, 2, 8, 30, 0);
+                    ((Button)d.Controls["buttonOK"]).PerformClick();
+                });
+
+                w.Control<Button>("btnImportaCsv").PerformClick();
+
+                string imported = Path.Combine(w.PatientFolder, "0104-Russo-Bike-Importato-2024-04-02-08-30-00.csv");
+                string[] lines = File.ReadAllLines(imported);
+                Assert.Equal("Distance;Borg;Work;Time;DeltaEx;Watt;Note;Calories;Rpm;Bpm;", lines[0]);
+                Assert.Equal("12.4;0;0;00:00:05;0;41;;1.5;61;91", lines[2]);
+                Assert.Equal(26, lines.Length);
+                Assert.Equal(Enumerable.Range(1, 24).Select(i => 90.0 + i), ChartWindow.Column(imported, "Bpm"));
+                Assert.Equal(Path.GetFileName(imported), w.Control<ComboBox>("cmbEsercizio").Text);
+            }
+        }
+    }
+}
