@@ -5,10 +5,11 @@ set -u
 cd "$(dirname "$0")"
 dotnet build RunnerConnect.sln -v q -nologo || exit 1
 runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)
+mono=$(readlink -f "$(command -v mono-sgen)")
 status=0 passed=0 failed=0
 for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
   dir=$(dirname "$dll")
-  cp "$(readlink -f "$(command -v mono-sgen)")" "$dir/mono-sgen"
+  cmp -s "$mono" "$dir/mono-sgen" || cp "$mono" "$dir/mono-sgen"
   out=$(cd "$dir" && LANG=it_IT.UTF-8 MONO_IOMAP=all xvfb-run -a ./mono-sgen "$runner" "$(basename "$dll")" -noshadow 2>&1)
   rc=$?
   echo "$out"

@@ -11,6 +11,7 @@ case "$1" in
 esac
 dotnet build "$project" -v q -nologo
 out="$project/bin/Debug/net48"
-cp "$(readlink -f "$(command -v mono-sgen)")" "$out/mono-sgen"
+mono=$(readlink -f "$(command -v mono-sgen)")
+cmp -s "$mono" "$out/mono-sgen" || cp "$mono" "$out/mono-sgen"
 cd "$out"
 LANG=it_IT.UTF-8 MONO_IOMAP=all exec ./mono-sgen "$1.exe" "${@:2}"
