@@ -635,7 +635,7 @@ namespace Norrozo
                 {
                     if (fi.Name.Replace(fi.Extension, "").Trim() != fi.Name.Replace(fi.Extension, ""))
                     {
-                        File.Move(fi.FullName, fi.FullName.Replace(fi.Extension, "").Trim() + fi.Extension);
+                        File.Move(fi.FullName, Path.Combine(fi.DirectoryName, fi.Name.Replace(fi.Extension, "").Trim() + fi.Extension));
                     }
                 }
 

@@ -144,8 +144,8 @@ namespace RunnerConnect
 
         private void buttonOk_Click(object sender, EventArgs e)
         {
-            // buttonOk has DialogResult OK, so the dialog closes even when the name is empty and
-            // only the message is shown.
+            // An empty name is refused: the message is shown and the dialog stays open, since a
+            // group without a name cannot be saved to groups-db.txt.
             if (!String.IsNullOrEmpty(txtNomeGruppo.Text))
             {
                 if (!String.IsNullOrEmpty(EditingGruppo.NomeGruppo))
@@ -191,6 +191,7 @@ namespace RunnerConnect
             else
             {
                 MessageBox.Show(Engine.Dictionary.Text("Group name is empty."), Engine.Dictionary.Text("Attention!!!"), MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                this.DialogResult = DialogResult.None;
             }
         }
 

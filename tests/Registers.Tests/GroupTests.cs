@@ -1,0 +1,90 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Norrozo;
+using RunnerConnect;
+using Xunit;
+
+namespace Registers.Tests
+{
+    public class GroupTests
+    {
+        [Fact]
+        public void GroupAddedEditedDeletedIsSavedToGroupsDb()
+        {
+            Files.Reset(people: Files.Patient("0001", "Bianchi", "Anna") + Files.Patient("0002", "Verdi", "Paolo"),
+                groups: "0001;Mattino;0001;\n0002;Sera;0002;\n");
+            App.Run(app =>
+            {
+                app.On<AnagraficaGruppoPazienti>(g =>
+                {
+                    Assert.Equal("0003", App.Get<TextBox>(g, "txtGruppoId").Text);
+                    App.Get<TextBox>(g, "txtNomeGruppo").Text = "Pomeriggio";
+                    foreach (ListViewItem i in App.Get<ListView>(g, "listViewPazienti").Items) i.Checked = true;
+                    App.Click(g, "buttonOk");
+                });
+                app.On<AnagraficaGruppoPazienti>(g =>
+                {
+                    ListView patients = App.Get<ListView>(g, "listViewPazienti");
+                    Assert.Equal(new[] { true, false }, patients.Items.Cast<ListViewItem>().Select(i => i.Checked));
+                    patients.Items[0].Checked = false;
+                    patients.Items[1].Checked = true;
+                    App.Click(g, "buttonOk");
+                });
+                app.OnMessageBox(DialogResult.Yes);
+                app.On<AnagraficaGruppiPazienti>(f =>
+                {
+                    ListView list = App.Get<ListView>(f, "listViewGruppi");
+                    App.Click(f, "buttonAdd");
+                    App.Select(list, "0001");
+                    App.Click(f, "buttonEdit");
+                    App.Select(list, "0002");
+                    App.Click(f, "buttonRemove");
+                    Assert.Equal(new[] { "0001", "0003" }, App.Rows(list));
+                    App.Click(f, "buttonOk");
+                });
+                app.Setup(f =>
+                {
+                    App.Click(f, "btnGruppiPazienti");
+                    App.Click(f, "buttonCancel");
+                });
+            });
+
+            Assert.Equal("0001;Mattino;0002;\n0003;Pomeriggio;0001|0002;\n", File.ReadAllText(Files.PathOf("groups-db.txt")));
+            GruppiPazienti read = new GruppiPazientiOnCSV().LoadFromFile(Files.PathOf("groups-db.txt"));
+            Assert.Equal(new[] { "Mattino", "Pomeriggio" }, read.Cast<GruppoPazienti>().Select(g => g.NomeGruppo));
+        }
+
+        /// <summary>
+        /// OK with no group name shows "Group name is empty." and keeps the dialog open; a
+        /// nameless group would make the save to groups-db.txt throw.
+        /// </summary>
+        [Fact]
+        public void GroupWithoutNameIsRefusedUntilANameIsTyped()
+        {
+            Files.Reset(people: Files.Patient("0001", "Bianchi", "Anna"));
+            App.Run(app =>
+            {
+                app.OnMessageBox(DialogResult.OK);
+                app.On<AnagraficaGruppoPazienti>(g =>
+                {
+                    App.Click(g, "buttonOk");
+                    Assert.Equal(DialogResult.None, g.DialogResult);   // the dialog stays open
+                    App.Get<TextBox>(g, "txtNomeGruppo").Text = "Sera";
+                    App.Click(g, "buttonOk");
+                });
+                app.On<AnagraficaGruppiPazienti>(f =>
+                {
+                    App.Click(f, "buttonAdd");
+                    App.Click(f, "buttonOk");
+                });
+                app.Setup(f =>
+                {
+                    App.Click(f, "btnGruppiPazienti");
+                    App.Click(f, "buttonCancel");
+                });
+            });
+            Assert.Equal("0001;Sera;;\n", File.ReadAllText(Files.PathOf("groups-db.txt")));
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Norrozo;
+using RunnerConnect;
+using Xunit;
+
+namespace Registers.Tests
+{
+    public class PatientTests
+    {
+        /// <summary>Right click -> Database, as Form1's context menu opens the register.</summary>
+        static void OpenRegister(App app, Action<AnagraficaPazienti> answer)
+        {
+            app.On(answer);
+            App.Get<ToolStripMenuItem>(app.Form, "setupToolStripMenuItem").PerformClick();
+            app.Done();
+        }
+
+        [Fact]
+        public void PatientAddedEditedDeletedIsSavedToPeopleDbAndReadBack()
+        {
+            Files.Reset(people: Files.Patient("0001", "Bianchi", "Anna") + Files.Patient("0002", "Verdi", "Paolo"));
+            App.Run(app =>
+            {
+                app.On<AnagraficaPaziente>(p =>
+                {
+                    Assert.Equal("0003", App.Get<TextBox>(p, "textBoxID").Text);
+                    App.Get<TextBox>(p, "textBoxCognome").Text = "Rossi";
+                    App.Get<TextBox>(p, "textBoxNome").Text = "Mario";
+                    App.Get<DateTimePicker>(p, "dateTimePicker1").Value = new DateTime(1970, 5, 20);
+                    App.Click(p, "buttonOk");
+                });
+                app.On<AnagraficaPaziente>(p =>
+                {
+                    Assert.Equal("Bianchi", App.Get<TextBox>(p, "textBoxCognome").Text);
+                    App.Get<TextBox>(p, "textBoxCitta").Text = "Milano";
+                    App.Click(p, "buttonOk");
+                });
+                app.OnMessageBox(DialogResult.Yes);
+                OpenRegister(app, f =>
+                {
+                    ListView list = App.Get<ListView>(f, "listViewPazienti");
+                    App.Click(f, "buttonAdd");
+                    App.Select(list, "0001");
+                    App.Click(f, "buttonEdit");
+                    App.Select(list, "0002");
+                    App.Click(f, "buttonRemove");
+                    Assert.Equal(new[] { "0001", "0003" }, App.Rows(list));
+                    App.Click(f, "buttonOk");
+                });
+                Assert.Equal(new[] { "0001", "0003" }, app.Engine.Anagrafica.Cast<Paziente>().Select(p => p.ID));
+            });
+
+            Pazienti read = new PazientiOnCSV().LoadFromFile(Files.PathOf("people-db.txt"));
+            Assert.Equal(new[] { "0001", "0003" }, read.Cast<Paziente>().Select(p => p.ID));
+            Assert.Equal("Milano", read[0].Citta);
+            Assert.Equal("Rossi", read[1].Cognome);
+            Assert.Equal("Mario", read[1].Nome);
+            Assert.Equal(new DateTime(1970, 5, 20), read[1].Nascita.Date);
+            Assert.True(read[1].StatoPaziente);
+            Assert.True(read[1].CardioMax > read[1].CardioMin && read[1].CardioMin > 0);
+        }
+
+        [Fact]
+        public void RegisterFiltersByActiveStateAndByName()
+        {
+            Files.Reset(people: Files.Patient("0001", "Bianchi", "Anna") + Files.Patient("0002", "Bianchi", "Luca", active: false) +
+                Files.Patient("0003", "Verdi", "Paolo"));
+            App.Run(app => OpenRegister(app, f =>
+            {
+                ListView list = App.Get<ListView>(f, "listViewPazienti");
+                Assert.Equal(new[] { "0001", "0003" }, App.Rows(list));
+                App.Get<RadioButton>(f, "rdbDisattivi").PerformClick();
+                Assert.Equal(new[] { "0002" }, App.Rows(list));
+                App.Get<RadioButton>(f, "rdbTutti").PerformClick();
+                Assert.Equal(new[] { "0001", "0002", "0003" }, App.Rows(list));
+                App.Get<TextBox>(f, "txtFiltraCognome").Text = "bia";
+                App.Click(f, "btnFiltra");
+                Assert.Equal(new[] { "0001", "0002" }, App.Rows(list));
+                App.Get<TextBox>(f, "txtFiltraNome").Text = "lu";
+                App.Click(f, "btnFiltra");
+                Assert.Equal(new[] { "0002" }, App.Rows(list));
+                App.Get<RadioButton>(f, "rdbAttivi").PerformClick();
+                Assert.Empty(App.Rows(list));
+                App.Click(f, "buttonCancel");
+            }));
+        }
+
+        [Fact]
+        public void ColumnClickSortsThePatientListByThatColumn()
+        {
+            Files.Reset(people: Files.Patient("0001", "Verdi", "Paolo", city: "Bari") + Files.Patient("0002", "Bianchi", "Anna", city: "Torino") +
+                Files.Patient("0003", "Neri", "Luca", city: "Ancona"));
+            App.Run(app => OpenRegister(app, f =>
+            {
+                ListView list = App.Get<ListView>(f, "listViewPazienti");
+                var click = typeof(ListView).GetMethod("OnColumnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                click.Invoke(list, new object[] { new ColumnClickEventArgs(1) });
+                Assert.Equal(new[] { "Bianchi", "Neri", "Verdi" }, App.Rows(list, 1));
+                click.Invoke(list, new object[] { new ColumnClickEventArgs(5) });
+                Assert.Equal(new[] { "Ancona", "Bari", "Torino" }, App.Rows(list, 5));
+                App.Click(f, "buttonCancel");
+            }));
+        }
+    }
+}

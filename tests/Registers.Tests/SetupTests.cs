@@ -1,0 +1,61 @@
+using System.Linq;
+using System.Windows.Forms;
+using Norrozo;
+using RunnerConnect;
+using Xunit;
+
+namespace Registers.Tests
+{
+    public class SetupTests
+    {
+        [Fact]
+        public void GeneralSetupIsSavedToSetupTxtAndReadBack()
+        {
+            Files.Reset();
+            App.Run(app =>
+            {
+                app.OnMessageBox(DialogResult.OK);   // the unit change needs a restart
+                app.OnMessageBox(DialogResult.No);   // the Borg change offers to exit: stay
+                app.Setup(f =>
+                {
+                    App.Get<ComboBox>(f, "comboBoxLingua").SelectedItem = "English";
+                    App.Get<ComboBox>(f, "comboBoxUnit").SelectedItem = "Mph";
+                    App.Get<TextBox>(f, "textBoxPassword").Text = "1234";
+                    App.Get<NumericUpDown>(f, "nupBorgMin").Value = 6;
+                    App.Get<NumericUpDown>(f, "nupBorgMax").Value = 20;
+                    App.Get<ComboBox>(f, "comboBoxSoundStep").SelectedItem = "ALARM.wav";   // shipped Suoni/ALARM.wav
+                    App.Click(f, "buttonOK");
+                });
+                Assert.Equal(new[] { typeof(SetupGenerale), typeof(MessageBox), typeof(MessageBox) }, app.Seen);
+                Assert.Equal("ALARM.wav", app.Engine.InstalledDots.Find("COM1").ReadVariable("Beep"));
+            });
+
+            var read = new RunnerKernel();
+            read.LoadSetup(Files.PathOf("setup.txt"));
+            Assert.Equal("en", read.Lingua);
+            Assert.Equal("Mph", read.UnitaDiMisura);
+            Assert.Equal("1234", read.SetupPassword);
+            Assert.Equal(6, read.BorgMin);
+            Assert.Equal(20, read.BorgMax);
+            Assert.Equal("ALARM.wav", read.SoundStep);
+        }
+
+        [Fact]
+        public void SetupPasswordIsAskedAgainWhenWrongAndCancelStops()
+        {
+            Files.Reset(password: "1234");
+            App.Run(app =>
+            {
+                app.On<SetupPassword>(p => { App.Get<TextBox>(p, "textBoxPassword").Text = "999"; App.Click(p, "buttonOK"); });
+                app.On<SetupPassword>(p => App.Click(p, "buttonCancel"));
+                app.Send("setupGeneral");
+                app.Done();
+                Assert.Equal(new[] { typeof(SetupPassword), typeof(SetupPassword) }, app.Seen);
+
+                app.On<SetupPassword>(p => { App.Get<TextBox>(p, "textBoxPassword").Text = "1234"; App.Click(p, "buttonOK"); });
+                app.Setup(f => App.Click(f, "buttonCancel"));
+                Assert.Equal(typeof(SetupGenerale), app.Seen.Last());
+            });
+        }
+    }
+}
