@@ -348,10 +348,11 @@ namespace BeldaLix
 				WriteVariable("Started", "1");
 				WriteVariable("RiepilogoEx", "");
 
-				// Each start restarts the simulation at 12 rpm with zero load, so the heart rate
-				// climbs from the next refresh.
+				// Each start restarts the simulation at 12 rpm with the set load (WattSet), so a
+				// resume from pause drives the bike again and the heart rate climbs from the next
+				// refresh.
 				demoSpeed = 12;
-				demoWatt = 0;
+				demoWatt = valWatt;
 				demoCardio = 0;
 			}
 		}

@@ -377,9 +377,9 @@ namespace BeldaLix
 					// is on and a limit is set.
 					if(Engine.LimiteMaxBPM && lim>0)
 					{
-						if(speedValue > lim)
+						if(speedValue*10 > lim)
 						{
-							speedValue=lim;
+							speedValue=lim/10.0;
 						}
 					}
 					// Step values are in km/h and %, stored ×10 to match the tenth-unit

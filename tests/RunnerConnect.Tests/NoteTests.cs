@@ -1,0 +1,47 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace RunnerConnect.Tests
+{
+    public class NoteTests
+    {
+        [Fact]
+        public void NoteAddedFromMachineIsSavedAndReadBack()
+        {
+            Files.Reset();
+            App.Run(app =>
+            {
+                app.AssignPatient("COM1", "0001");
+                app.OnDialog<NotePaziente>(d => ((Button)d.Controls["btnAddNota"]).PerformClick());
+                app.OnDialog<NotaPaziente>(d =>
+                {
+                    d.Controls["txtNota"].Text = "Dolore al ginocchio";
+                    ((Button)d.Controls["buttonOK"]).PerformClick();
+                });
+                var page = app.Page;
+                app.Click("noteCOM1");
+                // Closing the notes with OK rebuilds the menu page.
+                app.PumpUntil(() => app.DialogsAnswered && Application.OpenForms.Count == 1 && app.Page != page && app.PageReady, 10000, "the note dialogs did not close");
+
+                string[] saved = File.ReadAllLines(Files.PathOf("peopleNotes-db.txt"));
+                Assert.Single(saved);
+                Assert.StartsWith("0001;", saved[0]);
+                Assert.EndsWith(";Dolore al ginocchio;", saved[0]);
+
+                // NOTE again lists the saved note of the patient on the machine.
+                string[] listed = null;
+                app.OnDialog<NotePaziente>(d =>
+                {
+                    listed = ((ListView)d.Controls["listViewNote"]).Items.Cast<ListViewItem>()
+                        .Select(i => i.Text + "|" + i.SubItems[4].Text).ToArray();
+                    ((Button)d.Controls["buttonCancel"]).PerformClick();
+                });
+                app.Click("noteCOM1");
+                app.PumpUntil(() => listed != null, 10000, "the note list was not shown");
+                Assert.Equal(new[] { "0001|Dolore al ginocchio" }, listed);
+            });
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace RunnerConnect.Tests
+{
+    public class TestRunTests
+    {
+        [Fact]
+        public void ProtocolRunsOnTreadmillAndBikeThenStopsWithSummaryAndCsv()
+        {
+            Files.Reset();
+            App.Run(app =>
+            {
+                app.AssignPatient("COM1", "0001");
+                app.AssignPatient("COM2", "0002");
+                app.StartTest("COM1", "Short Treadmill");
+                app.StartTest("COM2", "Short Bike");
+
+                // Steps of 3 s: 2.5 km/h 1 %, then 4.5 km/h 3 %; the bike 40 W, then 80 W.
+                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "25" && app.Var("COM1", "ElevationSet") == "10", 5000, "treadmill step 0 not applied");
+                app.PumpUntil(() => app.Var("COM2", "WattSet") == "40", 5000, "bike step 0 not applied");
+                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "45" && app.Var("COM1", "ElevationSet") == "30", 6000, "treadmill step 1 not applied");
+                app.PumpUntil(() => app.Var("COM2", "WattSet") == "80", 6000, "bike step 1 not applied");
+
+                app.PumpUntil(() => app.Var("COM1", "Started") == "0" && app.Var("COM2", "Started") == "0", 8000, "the tests did not stop at their end");
+                foreach (string m in new[] { "COM1", "COM2" })
+                {
+                    string summary = app.Var(m, "RiepilogoEx");
+                    Assert.Contains("Bpm", summary);
+                    app.PumpUntil(() => app.Page.PageShapes.FindName("exgraph" + m).Text == summary, 3000, "the summary did not replace the test map on " + m);
+                }
+
+                foreach (string folder in new[] { "0001-Rossi", "0002-Bianchi" })
+                {
+                    string[] csv = Directory.GetFiles(Files.PathOf(Path.Combine("TestCSV", folder)), "*.csv");
+                    Assert.Single(csv);
+                    string[] lines = File.ReadAllLines(csv[0]);
+                    // After the names and units lines, one row a second of the ~6 s run: 0:0:0, 0:0:1, ...
+                    int time = Array.IndexOf(lines[0].Split(';'), "Time");
+                    Assert.Equal("hh:mm:ss", lines[1].Split(';')[time]);
+                    string[] times = lines.Skip(2).Select(l => l.Split(';')[time]).ToArray();
+                    Assert.InRange(times.Length, 5, 8);
+                    Assert.Equal(Enumerable.Range(0, times.Length).Select(s => "0:0:" + s).ToArray(), times);
+                }
+            });
+        }
+    }
+}
