@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
+using Fixture;
 using RunnerConnect;
 using Xunit;
 
@@ -51,22 +52,20 @@ namespace Charts.Tests
                 string treadmill = w.WriteTest("Treadmill", "Cardio", TreadmillStart, 30);
                 string bike = w.WriteTest("Bike", "Cardio", BikeStart, 30);
                 w.Show();
-                bool pickTreadmill = false;
-                dialogs.On<frmSceltaExPerTrend>(d =>
-                {
-                    if (pickTreadmill)
-                        ((RadioButton)d.Controls["rdbTappeto"]).PerformClick();
-                    ((Button)d.Controls["buttonOk"]).PerformClick();
-                });
 
                 // The dialog lists one machine's tests, Bike first; the trend has a point for each.
+                dialogs.On<frmSceltaExPerTrend>(d => ((Button)d.Controls["buttonOk"]).PerformClick());
                 w.Control<Button>("btnTrend").PerformClick();
                 Chart chart(string name) => w.Charts.Single(c => c.Name == "TRENDLINE" + name);
                 Assert.Equal(new[] { ChartWindow.Column(bike, "Watt").Max() }, ChartWindow.Values(chart("Watt"), "Watt"));
                 Assert.Equal(new[] { ChartWindow.Column(bike, "Bpm").Max() }, ChartWindow.Values(chart("Bpm"), "Bpm"));
                 Assert.Equal("12/03/2024", chart("Bpm").Series["Bpm"].Points[0].AxisLabel);
 
-                pickTreadmill = true;
+                dialogs.On<frmSceltaExPerTrend>(d =>
+                {
+                    ((RadioButton)d.Controls["rdbTappeto"]).PerformClick();
+                    ((Button)d.Controls["buttonOk"]).PerformClick();
+                });
                 w.Control<Button>("btnTrend").PerformClick();
                 Assert.Equal(new[] { ChartWindow.Column(treadmill, "Speed").Max() }, ChartWindow.Values(chart("Speed"), "Speed"));
                 Assert.Equal(new[] { ChartWindow.Column(treadmill, "Elevation").Max() }, ChartWindow.Values(chart("Elevation"), "Elevation"));

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using Norrozo;
@@ -133,66 +132,6 @@ namespace Charts.Tests
             Form.Close();
             Form.Dispose();
             Application.DoEvents();
-        }
-    }
-
-    /// <summary>
-    /// Answers the modal dialogs the code opens: a WinForms timer on the test thread keeps
-    /// ticking inside their modal loops and hands each newly shown form that matches to its
-    /// action, posted so that the action may itself open a dialog.
-    /// </summary>
-    public sealed class Dialogs : IDisposable
-    {
-        readonly Timer timer = new Timer { Interval = 100 };
-        readonly List<Form> seen = new List<Form>();
-        readonly List<KeyValuePair<Func<Form, bool>, Action<Form>>> answers = new List<KeyValuePair<Func<Form, bool>, Action<Form>>>();
-
-        public Dialogs()
-        {
-            timer.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !seen.Contains(f)).ToArray())
-                    foreach (var answer in answers.Where(a => a.Key(f)).Take(1))
-                    {
-                        seen.Add(f);
-                        f.BeginInvoke(answer.Value, f);
-                    }
-            };
-            timer.Start();
-        }
-
-        public Dialogs On<T>(Action<T> action) where T : Form
-        {
-            answers.Add(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f is T, f => action((T)f)));
-            return this;
-        }
-
-        /// <summary>Mono's file dialogs run in a form of their own; this types the path and opens it.</summary>
-        public Dialogs OnFileDialog(string path)
-        {
-            answers.Add(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm", f =>
-            {
-                object dialog = Field(f, "owner");
-                ((ComboBox)Field(dialog, "fileNameComboBox")).Text = path;
-                ((Button)Field(dialog, "openSaveButton")).PerformClick();
-            }));
-            return this;
-        }
-
-        static object Field(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (f != null)
-                    return f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, name);
-        }
-
-        public void Dispose()
-        {
-            timer.Dispose();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Windows.Forms;
+using Fixture;
 using RunnerConnect;
 using Xunit;
 
@@ -39,11 +40,7 @@ namespace Registers.Tests
                     Assert.Equal(new[] { "COM1", "COM3" }, App.Rows(list));
                     App.Click(f, "buttonOk");
                 });
-                app.Setup(f =>
-                {
-                    App.Click(f, "buttonComm");
-                    App.Click(f, "buttonCancel");
-                });
+                app.SetupButton("buttonComm");
             });
 
             Assert.Equal("COM1;Bike;jogging;4800;\nCOM3;Bike;bike;4800;\n", File.ReadAllText(Files.PathOf("comms.txt")));

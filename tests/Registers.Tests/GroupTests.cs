@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Fixture;
 using Norrozo;
 using RunnerConnect;
 using Xunit;
@@ -43,11 +44,7 @@ namespace Registers.Tests
                     Assert.Equal(new[] { "0001", "0003" }, App.Rows(list));
                     App.Click(f, "buttonOk");
                 });
-                app.Setup(f =>
-                {
-                    App.Click(f, "btnGruppiPazienti");
-                    App.Click(f, "buttonCancel");
-                });
+                app.SetupButton("btnGruppiPazienti");
             });
 
             Assert.Equal("0001;Mattino;0002;\n0003;Pomeriggio;0001|0002;\n", File.ReadAllText(Files.PathOf("groups-db.txt")));
@@ -78,11 +75,7 @@ namespace Registers.Tests
                     App.Click(f, "buttonAdd");
                     App.Click(f, "buttonOk");
                 });
-                app.Setup(f =>
-                {
-                    App.Click(f, "btnGruppiPazienti");
-                    App.Click(f, "buttonCancel");
-                });
+                app.SetupButton("btnGruppiPazienti");
             });
             Assert.Equal("0001;Sera;;\n", File.ReadAllText(Files.PathOf("groups-db.txt")));
         }

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Fixture;
 using Norrozo;
 using RunnerConnect;
 using Xunit;
@@ -21,11 +22,7 @@ namespace Registers.Tests
                     App.EditCell(bikes, 0, "WattMin", "25", commit: false);
                     App.Click(m, "buttonOK");
                 });
-                app.Setup(f =>
-                {
-                    App.Click(f, "buttonMacchine");
-                    App.Click(f, "buttonCancel");
-                });
+                app.SetupButton("buttonMacchine");
                 Assert.Equal(25, app.Engine.Modelli.FindModel("bike").WattMin);
             });
 

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Fixture;
 using Norrozo;
 using RunnerConnect;
 using Xunit;
@@ -12,7 +13,7 @@ namespace Registers.Tests
         [Fact]
         public void ProtocolDuplicatedEditedIsSavedAndReloadedThenDeleted()
         {
-            Files.Reset();
+            Files.Reset(protocols: new[] { "Short Bike" });
             string copy = Files.PathOf("Short Bike (1).pro");
             App.Run(app =>
             {
@@ -39,11 +40,7 @@ namespace Registers.Tests
                     Assert.Equal(new[] { "Short Bike" }, App.Rows(list));
                     App.Click(f, "buttonOK");
                 });
-                app.Setup(f =>
-                {
-                    App.Click(f, "buttonProtocolli");
-                    App.Click(f, "buttonCancel");
-                });
+                app.SetupButton("buttonProtocolli");
                 Assert.Null(app.Engine.Test.Find("Short Bike (1)"));
             });
             Assert.False(File.Exists(copy));
@@ -57,7 +54,7 @@ namespace Registers.Tests
         [Fact]
         public void ProtocolRenamedWithLeadingSpaceIsReloadedUnderTheTrimmedName()
         {
-            Files.Reset();
+            Files.Reset(protocols: new[] { "Short Bike" });
             App.Run(app =>
             {
                 app.On<Protocollo>(p =>
@@ -80,11 +77,7 @@ namespace Registers.Tests
                     App.Click(f, "buttonEdit");
                     App.Click(f, "buttonOK");
                 });
-                app.Setup(f =>
-                {
-                    App.Click(f, "buttonProtocolli");
-                    App.Click(f, "buttonCancel");
-                });
+                app.SetupButton("buttonProtocolli");
             });
             Assert.Equal(new[] { "Easy Bike.pro" }, Directory.GetFiles(Files.Folder, "*.pro").Select(Path.GetFileName));
         }

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
+using Fixture;
 using Norrozo;
 using RunnerConnect;
 using Xunit;
@@ -11,7 +12,7 @@ namespace Registers.Tests
         [Fact]
         public void GeneralSetupIsSavedToSetupTxtAndReadBack()
         {
-            Files.Reset();
+            Files.Reset(",\"borgmin\":\"0\",\"borgmax\":\"10\"");   // so that Borg 6..20 below is a change
             App.Run(app =>
             {
                 app.OnMessageBox(DialogResult.OK);   // the unit change needs a restart
@@ -43,12 +44,12 @@ namespace Registers.Tests
         [Fact]
         public void SetupPasswordIsAskedAgainWhenWrongAndCancelStops()
         {
-            Files.Reset(password: "1234");
+            Files.Reset(",\"setup_password\":\"1234\"");
             App.Run(app =>
             {
                 app.On<SetupPassword>(p => { App.Get<TextBox>(p, "textBoxPassword").Text = "999"; App.Click(p, "buttonOK"); });
                 app.On<SetupPassword>(p => App.Click(p, "buttonCancel"));
-                app.Send("setupGeneral");
+                app.ClickButton("setupGeneral");
                 app.Done();
                 Assert.Equal(new[] { typeof(SetupPassword), typeof(SetupPassword) }, app.Seen);
 

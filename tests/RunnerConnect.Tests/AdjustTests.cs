@@ -1,3 +1,4 @@
+using Fixture;
 using Xunit;
 
 namespace RunnerConnect.Tests

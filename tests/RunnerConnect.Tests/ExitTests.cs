@@ -2,7 +2,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using BeldaLix;
+using Fixture;
 using Xunit;
 
 namespace RunnerConnect.Tests
@@ -32,7 +32,7 @@ namespace RunnerConnect.Tests
                 ((ToolStripMenuItem)app.Form.ContextMenuStrip.Items["closeToolStripMenuItem"]).PerformClick();
                 app.PumpUntil(() => app.Form.IsDisposed, 15000, "the program did not close");
                 Assert.All(machines, m => Assert.Equal("1", m.ReadVariable("Stopped")));
-                app.PumpUntil(() => machines.All(m => !App.Get<Thread>(m, "MainThread", typeof(Dot)).IsAlive), 3000, "the machines were not closed");
+                app.PumpUntil(() => machines.All(m => !App.Get<Thread>(m, "MainThread").IsAlive), 3000, "the machines were not closed");
             });
         }
     }

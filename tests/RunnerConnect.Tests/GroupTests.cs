@@ -1,5 +1,5 @@
-using System.IO;
 using System.Windows.Forms;
+using Fixture;
 using Xunit;
 
 namespace RunnerConnect.Tests
@@ -9,15 +9,13 @@ namespace RunnerConnect.Tests
         [Fact]
         public void GroupGoesToFreeMachinesOfDefaultTypeAndAllAreFreed()
         {
-            Files.Reset();
-            File.WriteAllText(Files.PathOf("people-db.txt"),
-                Files.Patient("0001", "Rossi", "Mario", 95, 135, "Treadmill", defaultTest: "Long Treadmill") +
+            Files.Reset(people: Files.Patient("0001", "Rossi", "Mario", 95, 135, "Treadmill", defaultTest: "Long Treadmill") +
                 Files.Patient("0002", "Bianchi", "Anna", 90, 130, "Bike") +
-                Files.Patient("0003", "Verdi", "Luca", 92, 128, "Treadmill"));
-            File.WriteAllText(Files.PathOf("groups-db.txt"), "0001;Mattino;0003|0002;\n0002;Sera;0001|0002;\n");
+                Files.Patient("0003", "Verdi", "Luca", 92, 128, "Treadmill"),
+                groups: "0001;Mattino;0003|0002;\n0002;Sera;0001|0002;\n");
             App.Run(app =>
             {
-                app.OnDialog<AnagraficaGruppiPazienti>(d =>
+                app.On<AnagraficaGruppiPazienti>(d =>
                 {
                     App.Select((ListView)d.Controls["listViewGruppi"], "0002");
                     ((Button)d.Controls["buttonOk"]).PerformClick();

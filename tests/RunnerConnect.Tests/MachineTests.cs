@@ -1,4 +1,5 @@
 using System.IO;
+using Fixture;
 using Xunit;
 
 namespace RunnerConnect.Tests

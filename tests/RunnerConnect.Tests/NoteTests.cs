@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Fixture;
 using Xunit;
 
 namespace RunnerConnect.Tests
@@ -14,8 +15,8 @@ namespace RunnerConnect.Tests
             App.Run(app =>
             {
                 app.AssignPatient("COM1", "0001");
-                app.OnDialog<NotePaziente>(d => ((Button)d.Controls["btnAddNota"]).PerformClick());
-                app.OnDialog<NotaPaziente>(d =>
+                app.On<NotePaziente>(d => ((Button)d.Controls["btnAddNota"]).PerformClick());
+                app.On<NotaPaziente>(d =>
                 {
                     d.Controls["txtNota"].Text = "Dolore al ginocchio";
                     ((Button)d.Controls["buttonOK"]).PerformClick();
@@ -32,7 +33,7 @@ namespace RunnerConnect.Tests
 
                 // NOTE again lists the saved note of the patient on the machine.
                 string[] listed = null;
-                app.OnDialog<NotePaziente>(d =>
+                app.On<NotePaziente>(d =>
                 {
                     listed = ((ListView)d.Controls["listViewNote"]).Items.Cast<ListViewItem>()
                         .Select(i => i.Text + "|" + i.SubItems[4].Text).ToArray();

@@ -1,5 +1,6 @@
 using System.Linq;
 using BeldaLix;
+using Fixture;
 using Norrozo;
 using Xunit;
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Fixture;
 using Xunit;
 
 namespace RunnerConnect.Tests
