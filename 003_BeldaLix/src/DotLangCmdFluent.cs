@@ -43,7 +43,7 @@ namespace BeldaLix {
 			return "{" + Quote(command) + ":{" + parameters + "}}";
 		}
 
-		internal static string Quote(string value) {
+		private static string Quote(string value) {
 			return "\"" + (value ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 		}
 	}

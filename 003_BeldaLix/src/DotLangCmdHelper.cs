@@ -14,7 +14,7 @@ namespace BeldaLix {
 		/// A command with no parameters.
 		/// </summary>
 		public static string SingleCmd(string command) {
-			return "{" + DotLangCmdFluent.Quote(command) + ":{}}";
+			return DotLangCmdFluent.Cmd(command).Get();
 		}
 	}
 }
