@@ -14,6 +14,22 @@ namespace RunnerConnect.Tests
             Files.Reset();
             App.Run(app =>
             {
+                // Without a patient on the machine, Add Note is disabled: a click on it and OK add
+                // no note.
+                bool? addEnabled = null;
+                app.On<NotePaziente>(d =>
+                {
+                    Button add = (Button)d.Controls["btnAddNota"];
+                    addEnabled = add.Enabled;
+                    add.PerformClick();
+                    ((Button)d.Controls["buttonOK"]).PerformClick();
+                });
+                var first = app.Page;
+                app.Click("noteCOM1");
+                app.PumpUntil(() => app.DialogsAnswered && Application.OpenForms.Count == 1 && app.Page != first && app.PageReady, 10000, "the notes did not close");
+                Assert.False(addEnabled);
+                Assert.Empty(File.ReadAllText(Files.PathOf("peopleNotes-db.txt")));
+
                 app.AssignPatient("COM1", "0001");
                 app.On<NotePaziente>(d => ((Button)d.Controls["btnAddNota"]).PerformClick());
                 app.On<NotaPaziente>(d =>

@@ -111,13 +111,12 @@ namespace RunnerConnect
             buttonCancel.Text = Engine.Dictionary.Text("Cancel");
 
             listViewNote.AutoResizeColumns(ColumnHeaderAutoResizeStyle.HeaderSize);
-            // With no patient chosen, the list stays empty and the buttons keep their designer
-            // state.
+            // With no patient chosen, the list stays empty and the buttons are disabled.
             if (PazienteAttivo != null)
             {
                 UpdateListaNote();
-                AggiornaBottoni();
             }
+            AggiornaBottoni();
         }
 
         /// <summary>
