@@ -19,8 +19,8 @@ namespace RunnerConnect.Tests
                 app.StartTest("COM1", "Short Treadmill");
                 app.StartTest("COM2", "Short Bike");
 
-                // Steps of 3 s: 2.5 km/h 1 %, then 4.5 km/h 3 %; the bike 40 W, then 80 W.
-                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "25" && app.Var("COM1", "ElevationSet") == "10", 5000, "treadmill step 0 not applied");
+                // Steps of 3 s: 2.5 km/h 0 %, then 4.5 km/h 3 %; the bike 40 W, then 80 W.
+                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "25" && app.Var("COM1", "ElevationSet") == "0", 5000, "treadmill step 0 not applied");
                 app.PumpUntil(() => app.Var("COM2", "WattSet") == "40", 5000, "bike step 0 not applied");
                 app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "45" && app.Var("COM1", "ElevationSet") == "30", 6000, "treadmill step 1 not applied");
                 app.PumpUntil(() => app.Var("COM2", "WattSet") == "80", 6000, "bike step 1 not applied");
@@ -44,6 +44,19 @@ namespace RunnerConnect.Tests
                     string[] times = lines.Skip(2).Select(l => l.Split(';')[time]).ToArray();
                     Assert.InRange(times.Length, 5, 8);
                     Assert.Equal(Enumerable.Range(0, times.Length).Select(s => "0:0:" + s).ToArray(), times);
+                    // The columns that the summary filters are as long as Time.
+                    string[] header = lines[0].Split(';');
+                    Assert.All(lines.Skip(2).Select(l => l.Split(';')), row =>
+                        Assert.Empty(header.Where((h, c) => new[] { "Speed", "Elevation", "Watt", "Rpm" }.Contains(h) && row[c] == "")));
+                    if (folder == "0001-Rossi")
+                    {
+                        // Speed and elevation of a step change on the same row (the summary's
+                        // filter on the first step's speed leaves the log as it is).
+                        string[] speed = lines.Skip(2).Select(l => l.Split(';')[Array.IndexOf(header, "Speed")]).ToArray();
+                        string[] elevation = lines.Skip(2).Select(l => l.Split(';')[Array.IndexOf(header, "Elevation")]).ToArray();
+                        Assert.Equal(Array.IndexOf(speed, "4.5"), Array.IndexOf(elevation, "3"));
+                        Assert.Equal("0.0", speed[0]);
+                    }
                 }
             });
         }

@@ -26,7 +26,7 @@ namespace Fixture
 
         static readonly Dictionary<string, string> Protocols = new Dictionary<string, string>
         {
-            { "Short Treadmill", "Treadmill\nKm/h\n3;2.5;1;\n3;4.5;3;\n" },
+            { "Short Treadmill", "Treadmill\nKm/h\n3;2.5;0;\n3;4.5;3;\n" },
             { "Short Bike", "Bike\nWatt\n3;40;\n3;80;\n" },
             { "Long Treadmill", "Treadmill\nKm/h\n60;5.0;2;\n60;6.0;4;\n" },
             { "Long Bike", "Bike\nWatt\n60;100;\n60;150;\n" },

@@ -705,17 +705,30 @@ namespace BeldaLix
             }
         }
 
+        /// <summary>
+        /// A copy of a logged series (null when it is not logged), which the summary filters
+        /// without changing the samples that ExportCSV writes row by row.
+        /// </summary>
+        Measure CopyOfLog(string key)
+        {
+            Measure measure = Log[key];
+            if (measure == null) return null;
+            Measure copy = new Measure(measure.Name, measure.Udm);
+            foreach (Sample sample in measure.Values)
+                copy.Values.add(sample);
+            return copy;
+        }
+
         public string GetBpmForRiepilogo()
         {
             if (Log.Contains("Bpm"))
             {
-                var bpm = Log["Bpm"];
+                var bpm = CopyOfLog("Bpm");
                 if (bpm != null)
                     if (bpm.Values.Count > 0)
                     {
-                        // Readings below 40 are removed from the log itself before min, max and
-                        // average are taken. This changes the data that a later CSV export would
-                        // write.
+                        // Readings below 40 are removed from a copy of the series before min,
+                        // max and average are taken, so the log that ExportCSV writes keeps them.
                         for (int i = bpm.Values.Count - 1; i >= 0; i--)
                         {
                             if (bpm.Values[i].Value < 40)
@@ -734,12 +747,12 @@ namespace BeldaLix
         {
             if (Log.Contains("Speed"))
             {
-                var speed = Log["Speed"];
+                var speed = CopyOfLog("Speed");
                 if (speed != null)
                     if (speed.Values.Count > 0)
                     {
-                        // Values under minVal are removed from the log in place. Speed is shown in
-                        // tenths, so a stored 125 is shown as 12.5.
+                        // Values under minVal are removed from the copy. Speed is shown in tenths,
+                        // so a stored 125 is shown as 12.5.
                         for (int i = speed.Values.Count - 1; i >= 0; i--)
                         {
                             if (speed.Values[i].Value < minVal)
@@ -757,7 +770,7 @@ namespace BeldaLix
         {
             if (Log.Contains("Elevation"))
             {
-                var elev = Log["Elevation"];
+                var elev = CopyOfLog("Elevation");
                 if (elev != null)
                     if (elev.Values.Count > 0)
                     {
@@ -778,12 +791,12 @@ namespace BeldaLix
         {
             if (Log.Contains("Rpm"))
             {
-                var rpm = Log["Rpm"];
+                var rpm = CopyOfLog("Rpm");
                 if (rpm != null)
                     if (rpm.Values.Count > 0)
                     {
-                        // Zero and negative rpm are removed from the log in place before the
-                        // statistics are computed.
+                        // Zero and negative rpm are removed from the copy before the statistics
+                        // are computed.
                         for (int i = rpm.Values.Count - 1; i >= 0; i--)
                         {
                             if (rpm.Values[i].Value <= 0)
@@ -820,13 +833,13 @@ namespace BeldaLix
 
         public string GetWattForRiepilogo(float minVal)
         {
-            var watt = Log["Watt"];
+            var watt = CopyOfLog("Watt");
             if (watt != null)
             {
                 if (watt.Values.Count > 0)
                 {
-                    // Loads under minVal are removed from the log in place before the statistics
-                    // are computed.
+                    // Loads under minVal are removed from the copy before the statistics are
+                    // computed.
                     for (int i = watt.Values.Count - 1; i >= 0; i--)
                     {
                         if (watt.Values[i].Value < minVal)
