@@ -53,8 +53,9 @@ namespace Registers.Tests
         }
 
         /// <summary>
-        /// OK with no group name shows "Group name is empty." and keeps the dialog open; a
-        /// nameless group would make the save to groups-db.txt throw.
+        /// OK with no group name shows "Group name is empty." and, back in its loop, the dialog
+        /// stays open with the ticked patients; a nameless group would make the save to
+        /// groups-db.txt throw.
         /// </summary>
         [Fact]
         public void GroupWithoutNameIsRefusedUntilANameIsTyped()
@@ -65,10 +66,16 @@ namespace Registers.Tests
                 app.OnMessageBox(DialogResult.OK);
                 app.On<AnagraficaGruppoPazienti>(g =>
                 {
+                    ListView patients = App.Get<ListView>(g, "listViewPazienti");
+                    patients.Items[0].Checked = true;
                     App.Click(g, "buttonOk");
-                    Assert.Equal(DialogResult.None, g.DialogResult);   // the dialog stays open
-                    App.Get<TextBox>(g, "txtNomeGruppo").Text = "Sera";
-                    App.Click(g, "buttonOk");
+                    app.Later(500, () =>
+                    {
+                        Assert.True(g.Visible, "the refused group dialog closed");
+                        Assert.True(patients.Items[0].Checked);
+                        App.Get<TextBox>(g, "txtNomeGruppo").Text = "Sera";
+                        App.Click(g, "buttonOk");
+                    });
                 });
                 app.On<AnagraficaGruppiPazienti>(f =>
                 {
@@ -77,7 +84,7 @@ namespace Registers.Tests
                 });
                 app.SetupButton("btnGruppiPazienti");
             });
-            Assert.Equal("0001;Sera;;\n", File.ReadAllText(Files.PathOf("groups-db.txt")));
+            Assert.Equal("0001;Sera;0001;\n", File.ReadAllText(Files.PathOf("groups-db.txt")));
         }
     }
 }

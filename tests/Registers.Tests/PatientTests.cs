@@ -29,8 +29,16 @@ namespace Registers.Tests
                     Assert.Equal("0003", App.Get<TextBox>(p, "textBoxID").Text);
                     App.Get<TextBox>(p, "textBoxCognome").Text = "Rossi";
                     App.Get<TextBox>(p, "textBoxNome").Text = "Mario";
-                    App.Get<DateTimePicker>(p, "dateTimePicker1").Value = new DateTime(1970, 5, 20);
+                    // Born today, cardio 0/0: OK is refused, and back in its loop the dialog stays
+                    // open with what was typed.
                     App.Click(p, "buttonOk");
+                    app.Later(500, () =>
+                    {
+                        Assert.True(p.Visible, "the refused patient dialog closed");
+                        Assert.Equal("Rossi", App.Get<TextBox>(p, "textBoxCognome").Text);
+                        App.Get<DateTimePicker>(p, "dateTimePicker1").Value = new DateTime(1970, 5, 20);
+                        App.Click(p, "buttonOk");
+                    });
                 });
                 app.On<AnagraficaPaziente>(p =>
                 {

@@ -228,6 +228,22 @@ namespace Fixture
             Page.PageDot.InQueue.Add(new CmdCommand(shape.Command));
         }
 
+        /// <summary>
+        /// Runs the action on the UI thread once the given time has passed, from whatever message
+        /// loop runs then (a dialog's modal loop, after a click has returned to it).
+        /// </summary>
+        public void Later(int ms, Action action)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = ms };
+            timer.Tick += (s, e) =>
+            {
+                timer.Dispose();
+                try { action(); }
+                catch (Exception x) { dialogs.Fail(x); }
+            };
+            timer.Start();
+        }
+
         /// <summary>Answers the next dialog of type T the program opens.</summary>
         public void On<T>(Action<T> answer) where T : Form
         {

@@ -144,7 +144,8 @@ namespace RunnerConnect
 
         private void buttonOk_Click(object sender, EventArgs e)
         {
-            // An empty name is refused: the message is shown and the dialog stays open, since a
+            // buttonOk has no DialogResult of its own: a name sets OK and closes the dialog. An
+            // empty name is refused: the message is shown and the dialog stays open, since a
             // group without a name cannot be saved to groups-db.txt.
             if (!String.IsNullOrEmpty(txtNomeGruppo.Text))
             {
@@ -187,6 +188,7 @@ namespace RunnerConnect
                     EditingGruppo.NomeGruppo = txtNomeGruppo.Text;
                     EditingGruppo.ListaPazienti = ids.ToString();
                 }
+                this.DialogResult = DialogResult.OK;
             }
             else
             {

@@ -403,8 +403,8 @@ namespace RunnerConnect
             }
 
             // The check uses the values already stored in the patient by the Validating handlers,
-            // not the text boxes. On failure DialogResult is reset to None, which cancels the OK
-            // that buttonOk sets and keeps the dialog open.
+            // not the text boxes. buttonOk has no DialogResult of its own: only a passed check sets
+            // OK and closes the dialog; on failure it stays None and the dialog stays open.
             if (EditingPaziente.CardioMax > EditingPaziente.CardioMin
                 && EditingPaziente.CardioMaxPerc > EditingPaziente.CardioMinPerc)
             {
@@ -451,7 +451,7 @@ namespace RunnerConnect
 
                 EditingPaziente.StatoPaziente = chkStato.Checked;
                 EditingPaziente.NomeMacchinaAssegnata = cmbMacchinaAssegnata.Text.Trim();
-
+                this.DialogResult = System.Windows.Forms.DialogResult.OK;
             }
             else
             {
@@ -1006,7 +1006,6 @@ namespace RunnerConnect
             // 
             // buttonOk
             // 
-            this.buttonOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buttonOk.Location = new System.Drawing.Point(183, 588);
             this.buttonOk.Name = "buttonOk";
             this.buttonOk.Size = new System.Drawing.Size(75, 23);
