@@ -20,7 +20,12 @@ namespace Registers.Tests
                 app.On<Protocollo>(p =>
                 {
                     Assert.Equal("Short Bike (1)", App.Get<TextBox>(p, "textBoxNome").Text);
-                    App.EditCell(App.Get<DataGridView>(p, "dataGridView1"), 0, "Load", "60", commit: true);
+                    DataGridView grid = App.Get<DataGridView>(p, "dataGridView1");
+                    App.EditCell(grid, 0, "Load", "60", commit: true);
+                    // A step typed into the empty last row; the empty row that follows is not saved.
+                    App.EditCell(grid, 2, "Duration", "5", commit: true);
+                    App.EditCell(grid, 2, "Load", "100", commit: true);
+                    Assert.Equal(4, grid.Rows.Count);
                     App.Click(p, "buttonOK");
                 });
                 app.OnMessageBox(DialogResult.Yes);
@@ -29,9 +34,9 @@ namespace Registers.Tests
                     ListView list = App.Get<ListView>(f, "listViewProtocolli");
                     App.Select(list, "Short Bike");
                     App.Click(f, "buttonAdd");
-                    Assert.Equal("Bike\nWatt\n3;60;\n3;80;\n", File.ReadAllText(copy));
+                    Assert.Equal("Bike\nWatt\n3;60;\n3;80;\n5;100;\n", File.ReadAllText(copy));
                     TestProtocollo reloaded = app.Engine.Test.Find("Short Bike (1)");
-                    Assert.Equal(new[] { 60f, 80f }, reloaded.Step.Cast<FaseTest>().Select(s => s.Load));
+                    Assert.Equal(new[] { 60f, 80f, 100f }, reloaded.Step.Cast<FaseTest>().Select(s => s.Load));
                     Assert.Equal(new[] { 40f, 80f }, app.Engine.Test.Find("Short Bike").Step.Cast<FaseTest>().Select(s => s.Load));
                     Assert.Equal(new[] { "Short Bike", "Short Bike (1)" }, App.Rows(list).OrderBy(x => x));
 

@@ -80,8 +80,17 @@ namespace RunnerConnect
 				}
 			}
 
+			// Mono's DataGridView throws when a row is typed into the new row of a bound grid, so
+			// each grid keeps an empty last row of its own instead: once it is typed into, another
+			// follows it, and OK leaves out the rows without a code.
+			dataGridViewTreadmill.AllowUserToAddRows = false;
+			dataGridViewBike.AllowUserToAddRows = false;
+			treadmills.Add(new DatiMacchina());
+			bikes.Add(new DatiMacchinaBike());
 			dataGridViewTreadmill.DataSource = new BindingSource(treadmills, null);
 			dataGridViewBike.DataSource = new BindingSource(bikes, null);
+			dataGridViewTreadmill.CellValueChanged += (s, a) => { if (a.RowIndex == treadmills.Count - 1) ((BindingSource)dataGridViewTreadmill.DataSource).Add(new DatiMacchina()); };
+			dataGridViewBike.CellValueChanged += (s, a) => { if (a.RowIndex == bikes.Count - 1) ((BindingSource)dataGridViewBike.DataSource).Add(new DatiMacchinaBike()); };
 		}
 
 		private void buttonOK_Click(object sender, System.EventArgs e)
@@ -92,10 +101,12 @@ namespace RunnerConnect
 			ModelliMacchine modelli = new ModelliMacchine();
 			foreach (DatiMacchina t in treadmills)
 			{
+				if (string.IsNullOrEmpty(t.Code)) continue;
 				modelli.AddTreadmill(t.Code, t.Name, t.SpeedMax, t.InclineMin, t.InclineMax);
 			}
 			foreach (DatiMacchinaBike b in bikes)
 			{
+				if (string.IsNullOrEmpty(b.Code)) continue;
 				modelli.AddBike(b.Code, b.Name, b.WattMin, b.WattMax);
 			}
 

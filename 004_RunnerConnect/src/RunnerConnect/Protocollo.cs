@@ -53,6 +53,11 @@ namespace RunnerConnect
 		private void Protocollo_Load(object sender, System.EventArgs e) {
 			foreach(FaseTest p in Test.Step)
 				steps.Add(p);
+			// Mono's DataGridView throws when a row is typed into the new row of a bound grid, so
+			// the grid keeps an empty last step of its own instead: once it is typed into, another
+			// follows it, and OK leaves out the empty steps.
+			dataGridView1.AllowUserToAddRows = false;
+			steps.Add(new FaseTest());
 			
 			dataGridView1.DataSource = steps;
 
@@ -217,6 +222,8 @@ namespace RunnerConnect
 			Test.Nome = textBoxNome.Text.Replace("-","_");
 			Test.Step.Clear();
 			foreach(FaseTest f in steps) {
+				if(f.Duration == 0 && f.Load == 0 && f.Speed == 0)
+					continue;
 				FaseTest t = new FaseTest();
 				t.Duration = f.Duration;
 				t.Load = f.Load;
@@ -238,6 +245,8 @@ namespace RunnerConnect
 		
 		void dataGridView1_CellValueChanged(object sender, DataGridViewCellEventArgs e)
 		{
+			if(e.RowIndex == steps.Count - 1)
+				steps.Add(new FaseTest());
 			AggiornaGraficoAllaGriglia();
 		}
 		
