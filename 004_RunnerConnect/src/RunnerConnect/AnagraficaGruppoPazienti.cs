@@ -193,7 +193,6 @@ namespace RunnerConnect
             else
             {
                 MessageBox.Show(Engine.Dictionary.Text("Group name is empty."), Engine.Dictionary.Text("Attention!!!"), MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                this.DialogResult = DialogResult.None;
             }
         }
 
