@@ -25,7 +25,8 @@ namespace RunnerConnect.Tests
                 app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "45" && app.Var("COM1", "ElevationSet") == "30", 6000, "treadmill step 1 not applied");
                 app.PumpUntil(() => app.Var("COM2", "WattSet") == "80", 6000, "bike step 1 not applied");
 
-                app.PumpUntil(() => app.Var("COM1", "Started") == "0" && app.Var("COM2", "Started") == "0", 8000, "the tests did not stop at their end");
+                // A stopping driver writes Started before the summary.
+                app.PumpUntil(() => new[] { "COM1", "COM2" }.All(m => app.Var(m, "Started") == "0" && app.Var(m, "RiepilogoEx") != ""), 8000, "the tests did not stop at their end");
                 foreach (string m in new[] { "COM1", "COM2" })
                 {
                     string summary = app.Var(m, "RiepilogoEx");

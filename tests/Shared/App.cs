@@ -305,7 +305,9 @@ namespace Fixture
                 ((Button)d.Controls["buttonOk"]).PerformClick();
             });
             Click("exerc" + machine);
-            PumpUntil(() => Var(machine, "PatientID") == (id ?? ""), 10000, "patient " + id + " not set on " + machine);
+            // The page sets the patient's variables one by one, PatientAge after the others.
+            string age = id == null ? "" : Engine.Anagrafica.GetPatientFromId(id).Eta.ToString();
+            PumpUntil(() => Var(machine, "PatientID") == (id ?? "") && Var(machine, "PatientAge") == age, 10000, "patient " + id + " not set on " + machine);
         }
 
         /// <summary>
