@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Fixture;
 using Xunit;
 
@@ -59,6 +60,37 @@ namespace RunnerConnect.Tests
                         Assert.Equal("0.0", speed[0]);
                     }
                 }
+            });
+        }
+
+        [Fact]
+        public void ProtocolGoesOnWhileADialogFromThePageIsOpen()
+        {
+            Files.Reset();
+            App.Run(app =>
+            {
+                app.AssignPatient("COM1", "0001");
+                app.StartTest("COM1", "Short Treadmill");
+                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "25", 10000, "treadmill step 0 not applied");
+
+                // NOTE is opened from the page's tick and kept open, through its modal loop, until the
+                // 3 s step has changed (or 15 s have passed).
+                string atOpen = null;
+                bool stepped = false;
+                var open = System.Diagnostics.Stopwatch.StartNew();
+                Action<Form> poll = null;
+                poll = d => app.Later(100, () =>
+                {
+                    atOpen = atOpen ?? app.Var("COM1", "SpeedSet");
+                    stepped = app.Var("COM1", "SpeedSet") == "45";
+                    if (stepped || open.ElapsedMilliseconds > 15000) App.Click(d, "buttonCancel");
+                    else poll(d);
+                });
+                app.On<NotePaziente>(d => poll(d));
+                app.Click("noteCOM1");
+                app.Done(30000);
+                Assert.Equal("25", atOpen);
+                Assert.True(stepped, "the treadmill's step did not change while NOTE was open");
             });
         }
     }

@@ -3,6 +3,7 @@ namespace RunnerConnect
     partial class Form1
     {
         private System.Windows.Forms.Timer timer1;
+        private System.Windows.Forms.Timer timerInDialog;
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
         private System.Windows.Forms.ToolStripMenuItem setupToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem closeToolStripMenuItem;
@@ -17,6 +18,7 @@ namespace RunnerConnect
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form1));
             this.timer1 = new System.Windows.Forms.Timer(this.components);
+            this.timerInDialog = new System.Windows.Forms.Timer(this.components);
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this.setupToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -31,6 +33,12 @@ namespace RunnerConnect
             // timer1
             // 
             this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+            // 
+            // timerInDialog
+            // 
+            this.timerInDialog.Enabled = true;
+            this.timerInDialog.Interval = 20;
+            this.timerInDialog.Tick += new System.EventHandler(this.timerInDialog_Tick);
             // 
             // contextMenuStrip1
             // 

@@ -822,10 +822,24 @@ namespace RunnerConnect
             Engine.SizeChanged(ClientRectangle);
         }
 
+        // Mono does not fire timer1 again while timer1_Tick is still running, so a dialog shown from
+        // it would stop the page (protocol steps and ends, panels) until it closes, where Windows
+        // goes on ticking inside the dialog's modal loop. timerInDialog ticks the page meanwhile.
+        private bool inTimer1Tick;
+
+        private void timerInDialog_Tick(object sender, EventArgs e)
+        {
+            if (inTimer1Tick)
+            {
+                Engine.Tick(this);
+            }
+        }
+
         private void timer1_Tick(object sender, EventArgs e)
         {
 
             Engine.Tick(this);
+            inTimer1Tick = true;
 
             if (Engine.Exit || closeForm)
             {
@@ -1017,6 +1031,7 @@ namespace RunnerConnect
             {
                 labelReference.Top = Math.Max(Engine.VerticalViewSize, ClientRectangle.Height - 60);
             }
+            inTimer1Tick = false;
 
         } // END TIMER TICK
         #endregion
