@@ -37,6 +37,11 @@ namespace Registers.Tests
                         Assert.True(p.Visible, "the refused patient dialog closed");
                         Assert.Equal("Rossi", App.Get<TextBox>(p, "textBoxCognome").Text);
                         App.Get<DateTimePicker>(p, "dateTimePicker1").Value = new DateTime(1970, 5, 20);
+                        // A typed Cardio Max %, validated on leaving the box, uses that date's age.
+                        TextBox maxPerc = App.Get<TextBox>(p, "textBoxCardioMaxPerc");
+                        maxPerc.Focus();
+                        maxPerc.Text = "85";
+                        App.Get<TextBox>(p, "textBoxCognome").Focus();
                         App.Click(p, "buttonOk");
                     });
                 });
@@ -69,6 +74,7 @@ namespace Registers.Tests
             Assert.Equal(new DateTime(1970, 5, 20), read[1].Nascita.Date);
             Assert.True(read[1].StatoPaziente);
             Assert.True(read[1].CardioMax > read[1].CardioMin && read[1].CardioMin > 0);
+            Assert.Equal(Paziente.CalcolaCardioMax(Paziente.CalcolaEta(new DateTime(1970, 5, 20)), 85), read[1].CardioMax);
         }
 
         [Fact]

@@ -488,7 +488,8 @@ namespace RunnerConnect
         {
             // Runs only when the text differs from the stored value, so rewriting the box with the
             // same number triggers nothing. The accepted range is 0 to 100, strictly below the max
-            // percentage. Setting the percentage also derives the absolute minimum from age.
+            // percentage. Setting the percentage also derives the absolute minimum from age. In this
+            // handler and the next three, age is that of the picker's date, as in AggiornaCampiFC.
             if (EditingPaziente.CardioMinPerc.ToString() != this.textBoxCardioMinPerc.Text)
             {
                 int valori = 0;
@@ -498,7 +499,7 @@ namespace RunnerConnect
                     {
                         this.EditingPaziente.CardioMinPerc = valori;
                         this.EditingPaziente.CardioMin = Paziente.CalcolaCardioMin(
-                            this.EditingPaziente.Eta, valori);
+                            Paziente.CalcolaEta(this.dateTimePicker1.Value), valori);
                         this.textBoxCardioMin.Text = EditingPaziente.CardioMin.ToString();
                     }
                     else
@@ -536,7 +537,7 @@ namespace RunnerConnect
                     {
                         EditingPaziente.CardioMaxPerc = valori;
                         EditingPaziente.CardioMax = Paziente.CalcolaCardioMax(
-                            EditingPaziente.Eta, valori);
+                            Paziente.CalcolaEta(this.dateTimePicker1.Value), valori);
                         this.textBoxCardioMax.Text = EditingPaziente.CardioMax.ToString();
                     }
                     else
@@ -571,7 +572,7 @@ namespace RunnerConnect
                     {
                         EditingPaziente.CardioMin = valori;
                         EditingPaziente.CardioMinPerc = Paziente.CalcolaCardioMinPerc(
-                            EditingPaziente.Eta, valori);
+                            Paziente.CalcolaEta(this.dateTimePicker1.Value), valori);
                         this.textBoxCardioMinPerc.Text = EditingPaziente.CardioMinPerc.ToString();
                     }
                     else
@@ -606,7 +607,7 @@ namespace RunnerConnect
                     {
                         EditingPaziente.CardioMax = valori;
                         EditingPaziente.CardioMaxPerc = Paziente.CalcolaCardioMaxPerc(
-                            EditingPaziente.Eta, valori);
+                            Paziente.CalcolaEta(this.dateTimePicker1.Value), valori);
                         this.textBoxCardioMaxPerc.Text = EditingPaziente.CardioMaxPerc.ToString();
                     }
                     else
