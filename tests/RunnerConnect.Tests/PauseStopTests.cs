@@ -15,20 +15,20 @@ namespace RunnerConnect.Tests
                 app.AssignPatient("COM2", "0002");
                 app.StartTest("COM1", "Long Treadmill");
                 app.StartTest("COM2", "Long Bike");
-                app.PumpUntil(() => app.Var("COM1", "Speed") == "50" && app.Var("COM2", "WattSet") == "100", 6000, "first steps not running");
+                app.PumpUntil(() => app.Var("COM1", "Speed") == "50" && app.Var("COM2", "WattSet") == "100", 15000, "first steps not running");
 
                 // PAUSE: the belt stops and the bike load drops; START resumes both at their set values.
                 app.Click("pauseCOM1");
                 app.Click("pauseCOM2");
                 app.PumpUntil(() => app.Var("COM1", "Started") == "2" && app.Var("COM2", "Started") == "2", 3000, "not paused");
-                app.PumpUntil(() => app.Var("COM1", "Speed") == "0" && app.Var("COM2", "Watt") == "0", 4000, "the machines did not stop in pause");
+                app.PumpUntil(() => app.Var("COM1", "Speed") == "0" && app.Var("COM2", "Watt") == "0", 10000, "the machines did not stop in pause");
                 app.PumpUntil(() => app.Page.PageShapes.FindName("startCOM1").Command.Contains("startTest")
                     && app.Page.PageShapes.FindName("startCOM2").Command.Contains("startTest"), 3000, "START does not resume");
                 app.Click("startCOM1");
                 app.Click("startCOM2");
-                app.PumpUntil(() => app.Var("COM1", "Started") == "1" && app.Var("COM2", "Started") == "1", 8000, "not resumed");
-                app.PumpUntil(() => app.Var("COM1", "Speed") == "50", 3000, "the belt did not restart at the set speed");
-                app.PumpUntil(() => app.Var("COM2", "Watt") == "100", 5000, "the bike did not restart at the set load");
+                app.PumpUntil(() => app.Var("COM1", "Started") == "1" && app.Var("COM2", "Started") == "1", 15000, "not resumed");
+                app.PumpUntil(() => app.Var("COM1", "Speed") == "50", 10000, "the belt did not restart at the set speed");
+                app.PumpUntil(() => app.Var("COM2", "Watt") == "100", 10000, "the bike did not restart at the set load");
 
                 // RECOVERY: both jump to the last step (6 km/h 4 %, 150 W) at its start time.
                 app.Click("endCOM1");

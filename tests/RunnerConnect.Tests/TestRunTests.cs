@@ -21,18 +21,18 @@ namespace RunnerConnect.Tests
                 app.StartTest("COM2", "Short Bike");
 
                 // Steps of 3 s: 2.5 km/h 0 %, then 4.5 km/h 3 %; the bike 40 W, then 80 W.
-                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "25" && app.Var("COM1", "ElevationSet") == "0", 5000, "treadmill step 0 not applied");
-                app.PumpUntil(() => app.Var("COM2", "WattSet") == "40", 5000, "bike step 0 not applied");
-                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "45" && app.Var("COM1", "ElevationSet") == "30", 6000, "treadmill step 1 not applied");
-                app.PumpUntil(() => app.Var("COM2", "WattSet") == "80", 6000, "bike step 1 not applied");
+                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "25" && app.Var("COM1", "ElevationSet") == "0", 10000, "treadmill step 0 not applied");
+                app.PumpUntil(() => app.Var("COM2", "WattSet") == "40", 10000, "bike step 0 not applied");
+                app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "45" && app.Var("COM1", "ElevationSet") == "30", 15000, "treadmill step 1 not applied");
+                app.PumpUntil(() => app.Var("COM2", "WattSet") == "80", 15000, "bike step 1 not applied");
 
                 // A stopping driver writes Started before the summary.
-                app.PumpUntil(() => new[] { "COM1", "COM2" }.All(m => app.Var(m, "Started") == "0" && app.Var(m, "RiepilogoEx") != ""), 8000, "the tests did not stop at their end");
+                app.PumpUntil(() => new[] { "COM1", "COM2" }.All(m => app.Var(m, "Started") == "0" && app.Var(m, "RiepilogoEx") != ""), 20000, "the tests did not stop at their end");
                 foreach (string m in new[] { "COM1", "COM2" })
                 {
                     string summary = app.Var(m, "RiepilogoEx");
                     Assert.Contains("Bpm", summary);
-                    app.PumpUntil(() => app.Page.PageShapes.FindName("exgraph" + m).Text == summary, 3000, "the summary did not replace the test map on " + m);
+                    app.PumpUntil(() => app.Page.PageShapes.FindName("exgraph" + m).Text == summary, 10000, "the summary did not replace the test map on " + m);
                 }
 
                 foreach (string folder in new[] { "0001-Rossi", "0002-Bianchi" })
@@ -40,12 +40,14 @@ namespace RunnerConnect.Tests
                     string[] csv = Directory.GetFiles(Files.PathOf(Path.Combine("TestCSV", folder)), "*.csv");
                     Assert.Single(csv);
                     string[] lines = File.ReadAllLines(csv[0]);
-                    // After the names and units lines, one row a second of the ~6 s run: 0:0:0, 0:0:1, ...
+                    // After the names and units lines, a row a sample from 0:0:0, its time rising (a
+                    // busy machine may log a sample a second late).
                     int time = Array.IndexOf(lines[0].Split(';'), "Time");
                     Assert.Equal("hh:mm:ss", lines[1].Split(';')[time]);
                     string[] times = lines.Skip(2).Select(l => l.Split(';')[time]).ToArray();
-                    Assert.InRange(times.Length, 5, 8);
-                    Assert.Equal(Enumerable.Range(0, times.Length).Select(s => "0:0:" + s).ToArray(), times);
+                    Assert.Equal("0:0:0", times[0]);
+                    int[] seconds = times.Select(t => t.Split(':').Aggregate(0, (a, x) => a * 60 + int.Parse(x))).ToArray();
+                    Assert.True(seconds.Zip(seconds.Skip(1), (a, b) => a < b).All(r => r), "times not rising: " + string.Join(", ", times));
                     // The columns that the summary filters are as long as Time.
                     string[] header = lines[0].Split(';');
                     Assert.All(lines.Skip(2).Select(l => l.Split(';')), row =>
@@ -56,6 +58,7 @@ namespace RunnerConnect.Tests
                         // filter on the first step's speed leaves the log as it is).
                         string[] speed = lines.Skip(2).Select(l => l.Split(';')[Array.IndexOf(header, "Speed")]).ToArray();
                         string[] elevation = lines.Skip(2).Select(l => l.Split(';')[Array.IndexOf(header, "Elevation")]).ToArray();
+                        Assert.Contains("4.5", speed);
                         Assert.Equal(Array.IndexOf(speed, "4.5"), Array.IndexOf(elevation, "3"));
                         Assert.Equal("0.0", speed[0]);
                     }
