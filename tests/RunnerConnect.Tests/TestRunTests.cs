@@ -20,7 +20,7 @@ namespace RunnerConnect.Tests
                 app.StartTest("COM1", "Short Treadmill");
                 app.StartTest("COM2", "Short Bike");
 
-                // Steps of 3 s: 2.5 km/h 0 %, then 4.5 km/h 3 %; the bike 40 W, then 80 W.
+                // 2.5 km/h 0 % for 3 s, then 4.5 km/h 3 % for 6 s; the bike 40 W, then 80 W, 3 s each.
                 app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "25" && app.Var("COM1", "ElevationSet") == "0", 10000, "treadmill step 0 not applied");
                 app.PumpUntil(() => app.Var("COM2", "WattSet") == "40", 10000, "bike step 0 not applied");
                 app.PumpUntil(() => app.Var("COM1", "SpeedSet") == "45" && app.Var("COM1", "ElevationSet") == "30", 15000, "treadmill step 1 not applied");

@@ -26,7 +26,7 @@ namespace Fixture
 
         static readonly Dictionary<string, string> Protocols = new Dictionary<string, string>
         {
-            { "Short Treadmill", "Treadmill\nKm/h\n3;2.5;0;\n3;4.5;3;\n" },
+            { "Short Treadmill", "Treadmill\nKm/h\n3;2.5;0;\n6;4.5;3;\n" },
             { "Short Bike", "Bike\nWatt\n3;40;\n3;80;\n" },
             { "Long Treadmill", "Treadmill\nKm/h\n60;5.0;2;\n60;6.0;4;\n" },
             { "Long Bike", "Bike\nWatt\n60;100;\n60;150;\n" },
@@ -35,9 +35,9 @@ namespace Fixture
         /// <summary>
         /// setup.txt (Italian, km/h, no password, no sound, auto search off, Borg 6..20, then the
         /// keys of setup, which override those), the shipped comms.txt, MachinesList.txt rebuilt,
-        /// the given protocols only (default: Short, of 3 s steps, and Long, of 60 s steps, each for
-        /// Treadmill and Bike), the given patients (people-db.txt lines; default: 0001 Rossi and
-        /// 0002 Bianchi) and groups, no notes and no TestCSV folder.
+        /// the given protocols only (default: Short, of 3 s steps but the treadmill's last of 6 s,
+        /// and Long, of 60 s steps, each for Treadmill and Bike), the given patients (people-db.txt
+        /// lines; default: 0001 Rossi and 0002 Bianchi) and groups, no notes and no TestCSV folder.
         /// </summary>
         public static void Reset(string setup = "", string people = null, string groups = "", string[] protocols = null)
         {
