@@ -18,10 +18,11 @@ for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
   # No summary: the runner failed or crashed before the results.
   [ -z "$total" ] && { status=1; failed=$((failed + 1)); continue; }
   set -- $total
+  bad=$(($2 + $3))
   # Once the summary is printed, it decides: Mono may still abort at exit (libgdiplus).
-  [ $(($2 + $3)) -ne 0 ] && status=1
-  [ $rc -ne 0 ] && [ $(($2 + $3)) -eq 0 ] && echo "exit code $rc after every test had passed: not counted"
-  passed=$((passed + $1 - $2 - $3)); failed=$((failed + $2 + $3))
+  [ $bad -ne 0 ] && status=1
+  [ $rc -ne 0 ] && [ $bad -eq 0 ] && echo "exit code $rc after every test had passed: not counted"
+  passed=$((passed + $1 - bad)); failed=$((failed + bad))
 done
 echo "tests: $passed passed, $failed failed"
 exit $status

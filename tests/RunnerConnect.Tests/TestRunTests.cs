@@ -42,22 +42,23 @@ namespace RunnerConnect.Tests
                     string[] lines = File.ReadAllLines(csv[0]);
                     // After the names and units lines, a row a sample from 0:0:0, its time rising (a
                     // busy machine may log a sample a second late).
-                    int time = Array.IndexOf(lines[0].Split(';'), "Time");
-                    Assert.Equal("hh:mm:ss", lines[1].Split(';')[time]);
-                    string[] times = lines.Skip(2).Select(l => l.Split(';')[time]).ToArray();
+                    string[] header = lines[0].Split(';');
+                    string[][] rows = lines.Skip(2).Select(l => l.Split(';')).ToArray();
+                    Func<string, string[]> column = name => rows.Select(r => r[Array.IndexOf(header, name)]).ToArray();
+                    Assert.Equal("hh:mm:ss", lines[1].Split(';')[Array.IndexOf(header, "Time")]);
+                    string[] times = column("Time");
                     Assert.Equal("0:0:0", times[0]);
                     int[] seconds = times.Select(t => t.Split(':').Aggregate(0, (a, x) => a * 60 + int.Parse(x))).ToArray();
                     Assert.True(seconds.Zip(seconds.Skip(1), (a, b) => a < b).All(r => r), "times not rising: " + string.Join(", ", times));
                     // The columns that the summary filters are as long as Time.
-                    string[] header = lines[0].Split(';');
-                    Assert.All(lines.Skip(2).Select(l => l.Split(';')), row =>
+                    Assert.All(rows, row =>
                         Assert.Empty(header.Where((h, c) => new[] { "Speed", "Elevation", "Watt", "Rpm" }.Contains(h) && row[c] == "")));
                     if (folder == "0001-Rossi")
                     {
                         // Speed and elevation of a step change on the same row (the summary's
                         // filter on the first step's speed leaves the log as it is).
-                        string[] speed = lines.Skip(2).Select(l => l.Split(';')[Array.IndexOf(header, "Speed")]).ToArray();
-                        string[] elevation = lines.Skip(2).Select(l => l.Split(';')[Array.IndexOf(header, "Elevation")]).ToArray();
+                        string[] speed = column("Speed");
+                        string[] elevation = column("Elevation");
                         Assert.Contains("4.5", speed);
                         Assert.Equal(Array.IndexOf(speed, "4.5"), Array.IndexOf(elevation, "3"));
                         Assert.Equal("0.0", speed[0]);
