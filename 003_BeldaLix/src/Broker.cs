@@ -53,8 +53,8 @@ namespace BeldaLix {
 
 				if (commands[0] != null) {
 					string ret = Parser.Exec(commands[0].Message);
-					commands.RemoveAt(0);
 				}
+				commands.RemoveAt(0);
 			}
 		}
 

@@ -101,9 +101,8 @@ namespace BeldaLix {
 							if (!(string.IsNullOrEmpty(InQueue[0].Message))) {
 								cmd = InQueue[0].Message; //get top
 							}
-						
-							InQueue.RemoveAt(0); //unqueue
 						}
+						InQueue.RemoveAt(0); //unqueue
 					} else {
 						done = true; /* end if no commands  */
 					}
