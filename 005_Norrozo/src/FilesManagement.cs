@@ -79,9 +79,9 @@ namespace Norrozo
             {
                 if (File.Exists(filePath))
                 {
-                    // Read as UTF-7, unlike GetRigheFile and WriteListAsFile, which use the system
-                    // default encoding.
-                    using (StreamReader infile = new StreamReader(filePath, Encoding.UTF7))
+                    // Read as UTF-8, as WriteContentAsFile writes, unlike GetRigheFile and
+                    // WriteListAsFile, which use the system default encoding.
+                    using (StreamReader infile = new StreamReader(filePath, Encoding.UTF8))
                     {
                         textFromFile = infile.ReadToEnd();
                     }

@@ -50,6 +50,17 @@ namespace Norrozo.Tests
         }
 
         [Fact]
+        public void WrittenFileIsReadBackUnchanged()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            string content = "Niccolò Pèrez;+39 02 1234;1+1\n";
+
+            FilesManagement.WriteContentAsFile(path, content);
+
+            Assert.Equal(content, FilesManagement.ContentOfFile(path));
+        }
+
+        [Fact]
         public void ShapeLoadsImageFromWindowsStylePath()
         {
             using (Bitmap bitmap = new Bitmap(5, 3))
