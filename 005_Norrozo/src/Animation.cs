@@ -178,7 +178,7 @@ namespace Norrozo
                 return false;
             }
 
-            if (NumStep >= NumMaxStep)
+            if (NumStep > NumMaxStep)
             {
                 shape.X = SlideXEnd;
                 shape.Y = SlideYEnd;

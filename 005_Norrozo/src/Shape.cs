@@ -443,6 +443,9 @@ namespace Norrozo
                     rec.Inflate(-TextMargin, -TextMargin);
 
                   graphics.DrawString( Text, aFont, aFontBrush, rec, drawFormat);
+                  aFont.Dispose();
+                  aFontBrush.Dispose();
+                  drawFormat.Dispose();
                 }
               }
               catch
