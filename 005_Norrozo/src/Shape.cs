@@ -410,6 +410,7 @@ namespace Norrozo
                     attrib.SetColorMatrix(matrix);
 
                     g.DrawImage(b, new Rectangle(rect.Left, rect.Top, b.Width, b.Height), 0, 0, b.Width, b.Height, GraphicsUnit.Pixel, attrib);
+                    attrib.Dispose();
                 }
                 catch (Exception)
                 {
