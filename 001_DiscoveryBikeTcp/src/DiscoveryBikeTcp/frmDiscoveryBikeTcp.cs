@@ -163,8 +163,9 @@ namespace DiscoveryBikeTcp
         {
             Norrozo.SetupMacchine list = new Norrozo.SetupMacchine();
 
-            // If either address does not have four parts or a last part fails to parse, this stays
-            // a one-element array holding null, which the loop skips, so nothing is scanned.
+            // If either address does not have four parts, a last part fails to parse, or the first or
+            // last address of the range is not a valid IP address, this stays a one-element array
+            // holding null, which the loop skips, so nothing is scanned.
             string[] addrs = new string[1];
             try
             {
@@ -175,6 +176,8 @@ namespace DiscoveryBikeTcp
                 {
                     int startMin = int.Parse(partiStart[3]);
                     int stopMax = int.Parse(partiStop[3]);
+                    IPAddress.Parse(String.Format("{0}.{1}.{2}.{3}", partiStart[0], partiStart[1], partiStart[2], startMin));
+                    IPAddress.Parse(String.Format("{0}.{1}.{2}.{3}", partiStart[0], partiStart[1], partiStart[2], stopMax));
                     // When the stop octet is below the start octet the size is zero or negative; a
                     // negative size throws and is swallowed, so nothing is scanned.
                     addrs = new string[stopMax - startMin + 1];
@@ -201,10 +204,11 @@ namespace DiscoveryBikeTcp
                 txtLog.Refresh();
                 if (reply.Status == IPStatus.Success)
                 {
+                    Socket hostSocket = null;
                     try
                     {
                         IPAddress remoteIP = IPAddress.Parse(addr);
-                        Socket hostSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                        hostSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                         hostSocket.SendTimeout = 1000;
                         hostSocket.ReceiveTimeout = 1000;
                         // Bikes are expected to listen on TCP port 3000.
@@ -237,8 +241,7 @@ namespace DiscoveryBikeTcp
                             }
                         }
 
-                        // Resources are released only on success; an exception above skips these
-                        // lines.
+                        // An exception above skips these lines; the catch then closes the socket.
                         hostSocket.Close();
                         hostSocket.Dispose();
                         networkStream.Close();
@@ -246,6 +249,8 @@ namespace DiscoveryBikeTcp
                     }
                     catch
                     {
+                        if (hostSocket != null)
+                            hostSocket.Close();
                     }
                 }
             }
@@ -349,8 +354,7 @@ namespace DiscoveryBikeTcp
                 File.Delete(fMachinesList);
             }
             string startList = String.Empty;
-            // Iterates the Modelli field, not the ListModelli parameter.
-            foreach (Norrozo.ModelloMacchina tencard in Modelli)
+            foreach (Norrozo.ModelloMacchina tencard in ListModelli)
             {
                 if (tencard.Type == "Treadmill")
                 {
@@ -381,10 +385,11 @@ namespace DiscoveryBikeTcp
                 int letto = 0;
                 do
                 {
-                    // ReadByte returns -1 at end of stream, stored here as byte 255.
+                    // Waits up to ReceiveTimeout for each byte, so a reply in several segments is
+                    // read whole; -1 at end of stream is stored here as byte 255 and ends the loop.
                     letto = myNet.ReadByte();
                     rispLetta[byteLetti++] = (byte)letto;
-                } while (myNet.DataAvailable && letto != 13);
+                } while (letto != -1 && letto != 13);
 
                 if (byteLetti > 0)
                     return Encoding.ASCII.GetString(rispLetta).Substring(0, byteLetti).Replace("\r", "");
