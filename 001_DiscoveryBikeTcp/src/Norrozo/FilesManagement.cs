@@ -91,10 +91,9 @@ namespace Norrozo
             {
                 if (File.Exists(filePath))
                 {
-                    // The file is decoded as UTF-7, while WriteContentAsFile writes with the
-                    // StreamWriter default encoding; the two only agree for plain ASCII text such
-                    // as the model list.
-                    using (StreamReader sr = new StreamReader(filePath, Encoding.UTF7))
+                    // The file is decoded as UTF-8, the StreamWriter default that WriteContentAsFile
+                    // writes with.
+                    using (StreamReader sr = new StreamReader(filePath, Encoding.UTF8))
                     {
                         content = sr.ReadToEnd();
                     }
@@ -138,17 +137,18 @@ namespace Norrozo
         }
 
         /// <summary>
-        /// The stream opened here is never closed by this method.
+        /// The stream opened here is closed before returning, also when the read throws.
         /// </summary>
         public static byte[] BinaryContentOfFile(string filePath)
         {
-            FileStream fStream = File.OpenRead(filePath);
+            using (FileStream fStream = File.OpenRead(filePath))
+            {
+                byte[] data = new byte[fStream.Length];
 
-            byte[] data = new byte[fStream.Length];
+                BinaryContentOfStream(fStream, data);
 
-            BinaryContentOfStream(fStream, data);
-
-            return data;
+                return data;
+            }
         }
         #endregion
         #region "UPDATE CONTENTS"

@@ -86,9 +86,9 @@ namespace Norrozo
             {
                 if (File.Exists(filePath))
                 {
-                    // Legge il file con encoding in UTF7 (per non avere problemi di caratteri strani)
+                    // Legge il file con encoding in UTF8, quello con cui lo scrive WriteContentAsFile
                     //
-                    using (StreamReader reader = new StreamReader(filePath, Encoding.UTF7))
+                    using (StreamReader reader = new StreamReader(filePath, Encoding.UTF8))
                     {
                         strContent = reader.ReadToEnd();
                     }
@@ -134,12 +134,13 @@ namespace Norrozo
         /// </summary>
         static public byte[] BinaryContentOfFile(string filePath)
         {
-            // The file stream is never disposed here, so the file stays open until the stream is
-            // finalized.
-            FileStream stream = File.OpenRead(filePath);
-            byte[] Content = new byte[stream.Length];
-            BinaryContentOfStream(stream,Content);
-            return Content;
+            // The file stream is disposed before returning, also when the read throws.
+            using (FileStream stream = File.OpenRead(filePath))
+            {
+                byte[] Content = new byte[stream.Length];
+                BinaryContentOfStream(stream,Content);
+                return Content;
+            }
         }
 
         /// <summary>
