@@ -157,8 +157,7 @@ namespace DiscoveryTreadmillTCP
                 System.IO.File.Delete(fMachinesList);
             }
             string fContent = String.Empty;
-            // Writes the form's own Modelli, not the ListModelli argument.
-            foreach (ModelloMacchina model in Modelli)
+            foreach (ModelloMacchina model in ListModelli)
             {
                 if (model.Type == "Treadmill")
                 {
@@ -185,8 +184,12 @@ namespace DiscoveryTreadmillTCP
                 {
                     int numStart = int.Parse(Start[3]);
                     int numEnd = int.Parse(End[3]);
-                    // If the end octet is below the start, the size is negative and the exception
-                    // is swallowed, leaving the one-slot array holding a null address.
+                    // A first or last address that is not a valid IP address throws here, and an
+                    // end octet below the start gives a negative size that throws below; the
+                    // exception is swallowed, leaving the one-slot array holding a null address,
+                    // which the loop skips.
+                    System.Net.IPAddress.Parse(String.Format("{0}.{1}.{2}.{3}", Start[0], Start[1], Start[2], numStart));
+                    System.Net.IPAddress.Parse(String.Format("{0}.{1}.{2}.{3}", Start[0], Start[1], Start[2], numEnd));
                     ListaIndirizzi = new string[numEnd - numStart + 1];
                     for (int ip4 = numStart; ip4 <= numEnd; ip4++)
                     {
@@ -203,6 +206,8 @@ namespace DiscoveryTreadmillTCP
             this.txtLog.Text = "";
             foreach (string ipAddress in ListaIndirizzi)
             {
+                if (String.IsNullOrEmpty(ipAddress))
+                    continue;
                 Ping pingSender = new Ping(); 
                 // Send blocks the UI thread for up to one second per silent address, so a
                 // 255-address range can freeze the form for minutes.
