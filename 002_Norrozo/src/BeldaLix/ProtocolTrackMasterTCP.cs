@@ -41,8 +41,7 @@ namespace BeldaLix
         }
 
         /// <summary>
-        /// Wraps an existing socket, but ipAddr stays unset, so the reconnect in OpenSocketTCP
-        /// connects to a null address and lands in its catch.
+        /// Wraps an existing socket; ipAddr stays unset, and OpenSocketTCP connects to _epIP.
         /// </summary>
         public ProtocolTrackMasterTCP(Socket _sender, IPEndPoint _epIP)
         {
@@ -65,8 +64,8 @@ namespace BeldaLix
 
 
         /// <summary>
-        /// Sends msg and returns the first five bytes of the reply; numRet is not used. Returns
-        /// null on any error other than a timeout, and the socket is closed then.
+        /// Sends msg and returns the first five bytes of the reply, once at least numRet bytes have
+        /// come. Returns null on any error other than a timeout, and the socket is closed then.
         /// </summary>
         public byte[] SendCommandTCP(byte[] msg, int numRet)
         {
@@ -92,6 +91,9 @@ namespace BeldaLix
                 // Blocks for up to ReceiveTimeout (1000 ms). On a timeout the socket throws
                 // SocketException, so that path returns null through the general catch.
                 int k = sok.Receive(bb);
+                // A reply may come in more than one segment: reads on until numRet bytes are in.
+                for (int letti = k; letti > 0 && k < numRet; k += letti)
+                    letti = sok.Receive(bb, k, bb.Length - k, SocketFlags.None);
  
 
                 int recevied = 0;
@@ -125,7 +127,7 @@ namespace BeldaLix
 
         /// <summary>
         /// Sends a command without reading a reply. On success it returns a five-byte array of
-        /// zeros, so callers never see their acknowledge byte and fall through to 0xFF.
+        /// zeros, so it suits only callers that do not look for an acknowledge byte.
         /// </summary>
         public byte[] SendCommandNoRetTCP(byte[] msg)
         {
@@ -216,8 +218,7 @@ namespace BeldaLix
             if (null != sok)
                 try
                 { 
-                    // 3000 here is a port number, not a timeout.
-                    sok.Connect(ipAddr, 3000);
+                    sok.Connect(epIP);
                     Debug.Print("Riapro sock:" + ipAddr);
                     IsConnected = true;
                 }
@@ -226,8 +227,6 @@ namespace BeldaLix
                     Debug.Print("ERRORE COMUNICAZIONE!!! Impossibile aprire il SOCKET!!!! IP:" + ipAddr);
                     IsConnected = false;
                 }
-            // This sets IsConnected to true even after a failed connect.
-            IsConnected = true;
         }
         public void CloseSocketTCP()
         {
@@ -290,7 +289,7 @@ namespace BeldaLix
 
                 }
 
-                byte[] bRet = SendCommandNoRetTCP(cmdIC_SetSpeed);
+                byte[] bRet = SendCommandTCP(cmdIC_SetSpeed, 1);
                 if (null == bRet) return 0xFF;
 
                 if (bRet[0] == 0xB3) return 0x00;
@@ -327,7 +326,7 @@ namespace BeldaLix
 
                 }
 
-                byte[] bRet = SendCommandNoRetTCP(cmdIC_SetElevation);
+                byte[] bRet = SendCommandTCP(cmdIC_SetElevation, 1);
                 if (null == bRet) return 0xFF;
 
                 if (bRet[0] == 0xB4) return 0x00;
