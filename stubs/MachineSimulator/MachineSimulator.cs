@@ -21,6 +21,12 @@ namespace MachineSimulator
         private bool isBike;
 
         /// <summary>
+        /// When set, each reply goes out in two writes 200 ms apart (its first byte, then the
+        /// rest), as a device whose reply arrives in more than one segment.
+        /// </summary>
+        public bool SplitReply;
+
+        /// <summary>
         /// A bike answers "I\r" with its code and "\r"; a treadmill answers 0xC8 with 0xD8 and its
         /// code as four ASCII characters, zero-padded on the left (7 is sent as "0007").
         /// </summary>
@@ -76,8 +82,8 @@ namespace MachineSimulator
         }
 
         /// <summary>
-        /// Answers each request in one write and stays silent to anything else, until the peer
-        /// closes.
+        /// Answers each request (in one write unless SplitReply) and stays silent to anything
+        /// else, until the peer closes.
         /// </summary>
         private void Serve(Socket client)
         {
@@ -92,7 +98,16 @@ namespace MachineSimulator
                         : (letti == 1 && buf[0] == 0xC8);
                     if (richiesta)
                     {
-                        client.Send(risposta);
+                        if (SplitReply)
+                        {
+                            client.Send(risposta, 0, 1, SocketFlags.None);
+                            Thread.Sleep(200);
+                            client.Send(risposta, 1, risposta.Length - 1, SocketFlags.None);
+                        }
+                        else
+                        {
+                            client.Send(risposta);
+                        }
                     }
                 }
             }
