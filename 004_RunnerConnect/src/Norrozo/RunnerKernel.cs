@@ -425,8 +425,7 @@ namespace Norrozo
             }
             string content;
             content = string.Empty;
-            // The list written is the Modelli property. The ListModelli argument is not read.
-            foreach (ModelloMacchina item in Modelli)
+            foreach (ModelloMacchina item in ListModelli)
             {
                 if (item.Type == "Treadmill")
                 {
@@ -1154,9 +1153,9 @@ namespace Norrozo
                         string contentRiga = string.Empty;
                         double v_corrente = 0;
                         double v_precedente = 0;
-                        // Same buffering as in ExportLog3: a row is appended only when the
-                        // whole-second part of the elapsed time grows, so the final row is never
-                        // written. Of the samples within one second, only the last one survives.
+                        // Same buffering as in ExportLog3: a row is appended when the
+                        // whole-second part of the elapsed time grows, and the final row after the
+                        // loop. Of the samples within one second, only the last one survives.
                         for (int i = 0; i < dot.Log[name1].Values.Count; i++)
                         {
                             v_precedente = v_corrente;
@@ -1202,6 +1201,7 @@ namespace Norrozo
                             }
                             contentRiga += "\n";
                         }
+                        contents.Append(contentRiga);
                         FilesManagement.WriteContentAsFile(filePath, contents.ToString());
                     }
                 }
@@ -1285,8 +1285,8 @@ namespace Norrozo
 
                         // Rows are driven by the "TimeSecReg" trace, so a log without that key
                         // makes this indexer throw. Each row is held back in contentRiga and
-                        // appended only once the next sample shows a larger TimeSecReg value. The
-                        // last accumulated row is never appended.
+                        // appended once the next sample shows a larger TimeSecReg value; the last
+                        // one is appended after the loop.
                         for (int i = 0; i < dot.Log["TimeSecReg"].Values.Count; i++)
                         {
                             v_precedente = v_corrente;
@@ -1297,6 +1297,7 @@ namespace Norrozo
                             if (v_corrente > v_precedente)
                             {
                                 contents.Append(contentRiga);
+                                contentRiga = string.Empty;
                                 mystringa_nota = string.Empty;
                                 // Vpasso_save remembers the Note value of the last row written. A
                                 // note is emitted only when the Note value changes from one
@@ -1377,6 +1378,7 @@ namespace Norrozo
                             }
                             contentRiga += "\n";
                         }
+                        contents.Append(contentRiga);
 
                         string id = dot.Variables.StringVariable("PatientID");
                         string patientName = dot.Variables.StringVariable("PatientName");
