@@ -564,9 +564,8 @@ namespace Norrozo
                             try
                             {
                                 p.DefaultTest = fields[22].Trim();
-                                // UseDefaultTest is true whenever field 22 exists, even if it is
-                                // empty.
-                                p.UseDefaultTest = true;
+                                // UseDefaultTest is true only when field 22 names a test.
+                                p.UseDefaultTest = (p.DefaultTest != "");
                             }
                             catch
                             {
