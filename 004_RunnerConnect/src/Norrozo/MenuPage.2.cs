@@ -346,11 +346,11 @@ namespace Norrozo {
                                 string startato = d.Variables.StringVariable("Started");
                                 if (startato == "0") {
                                     if (macType == paz.DefaultMachine) {
-                                        if (paz.NomeMacchinaAssegnata.StartsWith(d.Name)) {
+                                        if (paz.NomeMacchinaAssegnata.StartsWith(d.Name + " - ")) {
                                             // macAssegnate holds the machine names already taken,
                                             // each followed by '|'. It stops two patients from
                                             // landing on one machine.
-                                            if (!macAssegnate.Contains(d.Name)) {
+                                            if (!macAssegnate.Contains(d.Name + "|")) {
                                                 pazScelti.Add(paz);
                                                 macIndexScelte[j++] = i;
                                                 macAssegnate = macAssegnate + d.Name + "|";
@@ -378,7 +378,7 @@ namespace Norrozo {
                                             string startato = d.Variables.StringVariable("Started");
                                             if (startato == "0") {
                                                 if (macType == paz.DefaultMachine) {
-                                                    if (!macAssegnate.Contains(d.Name)) {
+                                                    if (!macAssegnate.Contains(d.Name + "|")) {
                                                         pazScelti.Add(paz);
                                                         macIndexScelte[j++] = i;
                                                         macAssegnate = macAssegnate + d.Name + "|";
@@ -409,10 +409,9 @@ namespace Norrozo {
                                 text = text + " - " + pazScelti[pn].Nome;
 
                                 exerciseShape.Text = text;
-                                // pn advances only when the exercise shape exists.
-                                pn++;
                                 this.Engine.UpdateAreas.AddShapeArea(exerciseShape);
                             }
+                            pn++;
                         }
                     }
                 }
@@ -423,7 +422,7 @@ namespace Norrozo {
         /// <summary>
         /// Writes a dot variable and then polls every 50 ms until the read-back equals the value.
         /// There is no retry limit, so the caller blocks until the machine confirms the write. A
-        /// first read of "#" counts as empty, so clearing to "" can return at once.
+        /// read of "#" counts as empty, so clearing to "" can return.
         /// </summary>
         private void SendSetVariableSicura(string dotName, string varName, string valore) {
             SendSetVariable(dotName, varName, valore);
@@ -434,6 +433,7 @@ namespace Norrozo {
                 System.Threading.Thread.Sleep(50);
 
                 pv = SendGetVariable(dotName, varName);
+                if (pv == "#") pv = "";
             }
         }
 

@@ -863,11 +863,11 @@ namespace Norrozo {
                     alarmActualDotStart = alarmDotStart;
 
                     if (noConnect == "0") {
-                        // Shapes are matched by name containing the machine name. The backdrop and
+                        // Shapes are matched by name ending with the machine name. The backdrop and
                         // type label stay visible, so the machine can be reconnected.
                         foreach (Shape sh in PageShapes) {
                             if (!string.IsNullOrEmpty(sh.Name)) {
-                                if (sh.Name.Contains(dot.Name)) {
+                                if (sh.Name.EndsWith(dot.Name)) {
                                     Console.WriteLine("ShapeName:" + sh.Name);
                                     if (!sh.Name.StartsWith("alarm") && !sh.Name.StartsWith("type")) {
                                         sh.Visible = true;
@@ -878,7 +878,7 @@ namespace Norrozo {
                     } else {
                         foreach (Shape sh in PageShapes) {
                             if (!string.IsNullOrEmpty(sh.Name)) {
-                                if (sh.Name.Contains(dot.Name)) {
+                                if (sh.Name.EndsWith(dot.Name)) {
                                     Console.WriteLine("ShapeName:" + sh.Name);
                                     if (!sh.Name.StartsWith("alarm") && !sh.Name.StartsWith("type")) {
                                         sh.Visible = false;

@@ -625,7 +625,7 @@ namespace Norrozo {
                 if (testText == "MANUALE") {
                     testText = "MANUAL";
                 }
-                res = res + " - " + ((testText.Length >= 11) ? MyEngine.Dictionary.Text(testText).Substring(0, 11) : MyEngine.Dictionary.Text(testText));
+                res = res + " - " + ((MyEngine.Dictionary.Text(testText).Length >= 11) ? MyEngine.Dictionary.Text(testText).Substring(0, 11) : MyEngine.Dictionary.Text(testText));
             } else {
                 if (!string.IsNullOrEmpty(res)) {
                     res = res + " - ";
@@ -719,6 +719,7 @@ namespace Norrozo {
                         // it stays at index 0.
                         if (shape.ShapeAnimations.Count == 0) {
                             shape.ShapeAnimations.Add(new HeartbeatAnimation(0.0f));
+                            shape.Visible = true;
                         }
 
                         HeartbeatAnimation hAnim = (HeartbeatAnimation)shape.ShapeAnimations[0];
