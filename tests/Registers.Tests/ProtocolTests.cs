@@ -86,5 +86,65 @@ namespace Registers.Tests
             });
             Assert.Equal(new[] { "Easy Bike.pro" }, Directory.GetFiles(Files.Folder, "*.pro").Select(Path.GetFileName));
         }
+
+        [Fact]
+        public void ProtocolEditCancelledLeavesTheProtocolAsItWas()
+        {
+            Files.Reset(protocols: new[] { "Short Bike" });
+            App.Run(app =>
+            {
+                app.On<Protocollo>(p =>
+                {
+                    App.EditCell(App.Get<DataGridView>(p, "dataGridView1"), 0, "Load", "60", commit: true);
+                    App.Click(p, "buttonCancel");
+                });
+                app.On<Protocolli>(f =>
+                {
+                    App.Select(App.Get<ListView>(f, "listViewProtocolli"), "Short Bike");
+                    App.Click(f, "buttonEdit");
+                    Assert.Equal(new[] { 40f, 80f }, app.Engine.Test.Find("Short Bike").Step.Cast<FaseTest>().Select(s => s.Load));
+                    App.Click(f, "buttonOK");
+                });
+                app.SetupButton("buttonProtocolli");
+            });
+        }
+
+        /// <summary>
+        /// A rename to a name that cannot be saved, and one to another protocol's name, each keep
+        /// both protocols' files as they were.
+        /// </summary>
+        [Fact]
+        public void ProtocolRenameThatCannotBeSavedOrTakesAnotherNameLosesNoFile()
+        {
+            Files.Reset(protocols: new[] { "Short Bike", "Long Bike" });
+            App.Run(app =>
+            {
+                app.On<Protocollo>(p =>
+                {
+                    App.Get<TextBox>(p, "textBoxNome").Text = "Easy/Bike";
+                    App.Click(p, "buttonOK");
+                });
+                app.On<Protocollo>(p =>
+                {
+                    App.Get<TextBox>(p, "textBoxNome").Text = "Long Bike";
+                    App.Click(p, "buttonOK");
+                });
+                app.OnMessageBox(DialogResult.OK);
+                app.On<Protocolli>(f =>
+                {
+                    ListView list = App.Get<ListView>(f, "listViewProtocolli");
+                    App.Select(list, "Short Bike");
+                    App.Click(f, "buttonEdit");
+                    Assert.Equal(new[] { "Long Bike", "Short Bike" }, App.Rows(list).OrderBy(x => x));
+                    App.Select(list, "Short Bike");
+                    App.Click(f, "buttonEdit");
+                    Assert.Equal(new[] { "Long Bike", "Short Bike" }, App.Rows(list).OrderBy(x => x));
+                    App.Click(f, "buttonOK");
+                });
+                app.SetupButton("buttonProtocolli");
+            });
+            Assert.Equal("Bike\nWatt\n3;40;\n3;80;\n", File.ReadAllText(Files.PathOf("Short Bike.pro")));
+            Assert.Equal("Bike\nWatt\n60;100;\n60;150;\n", File.ReadAllText(Files.PathOf("Long Bike.pro")));
+        }
     }
 }

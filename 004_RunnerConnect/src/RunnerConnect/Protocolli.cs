@@ -181,22 +181,35 @@ namespace RunnerConnect
 			p.Engine = Engine;
 			if(p.ShowDialog() == DialogResult.OK) {
 				string TestPath;
+				string OldPath = null;
 				if(old != pt.Nome) {
 					// Deve rinominare, cancella la vecchia
 					TestPath = Path.Combine(
 						Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName),
 						String.Format("{0}.pro", old));
-					// A rename deletes the old file before the new one is saved, so there is never
-					// more than one file per protocol.
-					File.Delete(TestPath);
+					// A rename deletes the old file once the new one is saved, so there is never
+					// more than one file per protocol and a name that cannot be saved loses none.
+					// A change of case alone may name the same file, so that one goes first.
+					if(String.Equals(old, pt.Nome, StringComparison.OrdinalIgnoreCase))
+						File.Delete(TestPath);
+					else
+						OldPath = TestPath;
 				}
 				
 				TestPath = Path.Combine(
 					Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName),
 					String.Format("{0}.pro", pt.Nome));
 
-				ProtocolliOnCSV bll = new ProtocolliOnCSV();
-				bll.SaveToFile(p.Test, TestPath);
+				// A rename to another protocol's name would write over its file: it is refused, and
+				// the reload below gives back the protocol as it was saved.
+				if(OldPath != null && File.Exists(TestPath)) {
+					MessageBox.Show(Engine.Dictionary.Text("A protocol with this name already exists."), Engine.Dictionary.Text("Protocol"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				} else {
+					ProtocolliOnCSV bll = new ProtocolliOnCSV();
+					bll.SaveToFile(p.Test, TestPath);
+					if(OldPath != null && File.Exists(TestPath))
+						File.Delete(OldPath);
+				}
 
 				// The protocol list is reloaded from disk, so Engine.Test reflects the saved files
 				// and not the object that was edited.

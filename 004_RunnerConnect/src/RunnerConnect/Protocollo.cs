@@ -51,8 +51,9 @@ namespace RunnerConnect
 		BindingList<FaseTest> steps = new BindingList<FaseTest>();
 		
 		private void Protocollo_Load(object sender, System.EventArgs e) {
+			// The grid edits copies of the phases, so Cancel leaves the stored protocol as it was.
 			foreach(FaseTest p in Test.Step)
-				steps.Add(p);
+				steps.Add(new FaseTest { Duration = p.Duration, Load = p.Load, Speed = p.Speed });
 			// Mono's DataGridView throws when a row is typed into the new row of a bound grid, so
 			// the grid keeps an empty last step of its own instead: once it is typed into, another
 			// follows it, and OK leaves out the empty steps.
@@ -217,8 +218,8 @@ namespace RunnerConnect
 		}
 		
 		void buttonOK_Click(object sender, EventArgs e) {
-			// Hyphens in the name are replaced with underscores. Copying the phases into new
-			// objects keeps the edited grid rows separate from the stored protocol.
+			// Hyphens in the name are replaced with underscores. The edited phases are copied
+			// into the stored protocol, leaving out the empty ones.
 			Test.Nome = textBoxNome.Text.Replace("-","_");
 			Test.Step.Clear();
 			foreach(FaseTest f in steps) {
