@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -130,6 +131,129 @@ namespace Charts.Tests
                 Assert.Equal(26, lines.Length);
                 Assert.Equal(Enumerable.Range(1, 24).Select(i => 90.0 + i), ChartWindow.Column(imported, "Bpm"));
                 Assert.Equal(Path.GetFileName(imported), w.Control<ComboBox>("cmbEsercizio").Text);
+            }
+        }
+
+        [Fact]
+        public void TestsOfOneStampAreBothListed()
+        {
+            using (var w = new ChartWindow("0105", "Gallo"))
+            {
+                // Two machines started at the same second give two files with one stamp.
+                string treadmill = w.WriteTest("Treadmill", "Cardio", TreadmillStart, 30);
+                string bike = w.WriteTest("Bike", "Cardio", TreadmillStart, 30);
+                w.Show();
+
+                Assert.Equal(new[] { Path.GetFileName(bike), Path.GetFileName(treadmill) },
+                    w.Control<ComboBox>("cmbEsercizio").Items.Cast<string>().OrderBy(x => x, StringComparer.Ordinal));
+            }
+        }
+
+        /// <summary>
+        /// Under a culture with a decimal point and the month first, a test of the 25th and its
+        /// trend are read as under the program's own culture; a test whose name has a date that
+        /// does not parse is charted too.
+        /// </summary>
+        [Fact]
+        public void ChartAndTrendReadTheFilesAlikeUnderAnotherCulture()
+        {
+            CultureInfo own = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                using (var w = new ChartWindow("0106", "Costa"))
+                using (var dialogs = new Dialogs())
+                {
+                    string treadmill = w.WriteTest("Treadmill", "Cardio", new DateTime(2024, 3, 25, 10, 15, 0), 30);
+                    w.Show();
+                    w.Control<Button>("btnAdd").PerformClick();
+                    Chart test = w.Charts.Single();
+                    Assert.Equal(ChartWindow.Column(treadmill, "Speed"), ChartWindow.Values(test, "Speed"));
+                    Assert.Equal(ChartWindow.Column(treadmill, "Elevation"), ChartWindow.Values(test, "Elevation"));
+
+                    dialogs.On<frmSceltaExPerTrend>(d =>
+                    {
+                        ((RadioButton)d.Controls["rdbTappeto"]).PerformClick();
+                        ((Button)d.Controls["buttonOk"]).PerformClick();
+                    });
+                    w.Control<Button>("btnTrend").PerformClick();
+                    Chart chart(string name) => w.Charts.Single(c => c.Name == "TRENDLINE" + name);
+                    Assert.Equal(new[] { ChartWindow.Column(treadmill, "Speed").Max() }, ChartWindow.Values(chart("Speed"), "Speed"));
+                    Assert.Equal(new[] { ChartWindow.Column(treadmill, "Elevation").Max() }, ChartWindow.Values(chart("Elevation"), "Elevation"));
+                    Assert.Equal("25/03/2024", chart("Speed").Series["Speed"].Points[0].AxisLabel);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = own;
+            }
+        }
+
+        [Fact]
+        public void TestWithAnUnreadableDateInItsNameIsChartedAndTrended()
+        {
+            using (var w = new ChartWindow("0107", "Fontana"))
+            using (var dialogs = new Dialogs())
+            {
+                string bike = w.WriteTest("Bike", "Cardio", BikeStart, 30);
+                string odd = Path.Combine(w.PatientFolder, "0107-Fontana-Bike-Cardio-2024-03-1x-09-00-30.csv");
+                File.Move(bike, odd);
+                w.Show();
+                w.Control<Button>("btnAdd").PerformClick();
+                Assert.Equal(ChartWindow.Column(odd, "Watt"), ChartWindow.Values(w.Charts.Single(), "Watt"));
+
+                dialogs.On<frmSceltaExPerTrend>(d => ((Button)d.Controls["buttonOk"]).PerformClick());
+                w.Control<Button>("btnTrend").PerformClick();
+                Assert.Equal(new[] { ChartWindow.Column(odd, "Watt").Max() }, ChartWindow.Values(w.Charts.Single(c => c.Name == "TRENDLINEWatt"), "Watt"));
+            }
+        }
+
+        [Fact]
+        public void TrendDialogDeletesShortTestsAndListsTheRest()
+        {
+            using (var w = new ChartWindow("0108", "Ricci"))
+            using (var dialogs = new Dialogs())
+            {
+                // The short test is a treadmill one, so the dialog opens on the bike tests without a warning.
+                w.WriteTest("Bike", "Cardio", BikeStart, 30);
+                string treadmill = w.WriteTest("Treadmill", "Cardio", TreadmillStart, 30);
+                string shortTreadmill = w.WriteTest("Treadmill", "Breve", TreadmillStart.AddDays(1), 5);
+                w.Show();
+                dialogs.On<frmSceltaExPerTrend>(d =>
+                {
+                    ListView list = (ListView)d.Controls["listViewEseriziSel"];
+                    ((RadioButton)d.Controls["rdbTappeto"]).PerformClick();
+                    Assert.Equal(2, list.Items.Count);
+                    App.Click(d, "btnCanMeno20");
+                    Assert.False(File.Exists(shortTreadmill));
+                    Assert.Equal(new[] { Path.GetFileName(treadmill) }, App.Rows(list));
+                    Assert.Equal(new[] { treadmill }, d.ListaUscita);
+                    ((Button)d.Controls["buttonCancel"]).PerformClick();
+                });
+                w.Control<Button>("btnTrend").PerformClick();
+            }
+        }
+
+        [Fact]
+        public void TrendDialogFiltersByPeriodOnceAllIsUnchecked()
+        {
+            using (var w = new ChartWindow("0109", "Marino"))
+            using (var dialogs = new Dialogs())
+            {
+                // The period starts as the bike tests' one, which leaves out the earlier treadmill test.
+                w.WriteTest("Bike", "Cardio", BikeStart, 30);
+                string treadmill = w.WriteTest("Treadmill", "Cardio", TreadmillStart, 30);
+                w.Show();
+                dialogs.On<frmSceltaExPerTrend>(d =>
+                {
+                    ListView list = (ListView)d.Controls["listViewEseriziSel"];
+                    ((RadioButton)d.Controls["rdbTappeto"]).PerformClick();
+                    Assert.Equal(new[] { Path.GetFileName(treadmill) }, App.Rows(list));
+                    ((CheckBox)d.Controls["chkTutti"]).Checked = false;
+                    Assert.Empty(App.Rows(list));
+                    ((Button)d.Controls["buttonCancel"]).PerformClick();
+                });
+                w.Control<Button>("btnTrend").PerformClick();
             }
         }
     }

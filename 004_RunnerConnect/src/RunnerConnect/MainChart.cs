@@ -127,12 +127,13 @@ namespace RunnerConnect
             string[] listaFinale = new string[copia.Length];
             int count = 0;
             // Maps each sorted stamp back to its full path by substring match, so the returned
-            // array is in ascending date order with the original paths.
+            // array is in ascending date order with the original paths. Paths of one stamp are
+            // all taken at its first copy, so each path is taken once.
             foreach (string f in copia)
             {
                 for (int i = 0; i < lista.Length; i++)
                 {
-                    if (lista[i].Contains(f))
+                    if (lista[i].Contains(f) && Array.IndexOf(listaFinale, lista[i]) < 0)
                     {
                         listaFinale[count] = lista[i];
                         count++;
@@ -281,6 +282,7 @@ namespace RunnerConnect
                 string name = ((Chart)sender).Name;
                 ListaGrafici.RemoveByName(name);
                 AggiornaGrafici(ListaGrafici);
+                ChartMultipleAxis(chkUseMultipleYAxis.Checked, ListaGrafici);
             }
         }
 
@@ -294,6 +296,7 @@ namespace RunnerConnect
             {
                 GraficoTrend = null;
                 AggiornaGrafici(ListaGrafici);
+                ChartMultipleAxis(chkUseMultipleYAxis.Checked, ListaGrafici);
             }
         }
 
@@ -1611,6 +1614,7 @@ namespace RunnerConnect
                         {
                             GraficoTrend = new TrendChart(Engine, PazCorrete, lf.ListaUscita);
                             AggiornaGrafici(ListaGrafici);
+                            ChartMultipleAxis(chkUseMultipleYAxis.Checked, ListaGrafici);
                         }
                     }
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,6 +77,7 @@ namespace RunnerConnect
 		public TestChart(RunnerKernel _MyEngine, Paziente _paz)
 		{
 			Engine = _MyEngine;
+			Paz = _paz;
 		}
 
 		/// <summary>
@@ -121,10 +123,11 @@ namespace RunnerConnect
 					this.csvNote = new string[righe.Length];
 					this.tipoMacchina = nomef[2].ToUpper();
 					this.nomeTest = nomef[3];
-					// Date fields 4, 5 and 6 are reversed into day/month/year for DateTime.Parse,
-					// which reads them with the current culture.
+					// Date fields 4, 5 and 6 are reversed into day/month/year, which is read so under
+					// any culture. A date that does not parse leaves startTestTime at MinValue, and the
+					// test is read all the same.
 					this.dataTest = string.Format("{0}/{1}/{2} {3}:{4}:{5}", nomef[6], nomef[5], nomef[4], nomef[7], nomef[8], nomef[9]);
-					this.startTestTime = DateTime.Parse(this.dataTest);
+					DateTime.TryParseExact(this.dataTest, "d/M/yyyy H:m:s", CultureInfo.InvariantCulture, DateTimeStyles.None, out this.startTestTime);
 					try
 					{
 						// Any failure here, including a patient not found, falls back to a fixed
@@ -187,65 +190,65 @@ namespace RunnerConnect
 							this.csvTimeStr[i] = string.Format("{0:00}:{1:00}:{2:00}", int.Parse(t[0]), int.Parse(t[1]), int.Parse(t[2]));
 							try
 							{
-								// The decimal point is turned into a comma before parsing, so
-								// parsing relies on a culture that uses the comma; a bad field
-								// becomes 0.
-								this.csvDistance[i] = posDistance >= 0 ? double.Parse(vet[posDistance].Replace(".", ",")) : 0.0d;
+								// A decimal comma is turned into a point and read with the
+								// invariant culture, so both read alike under any culture; a bad
+								// field becomes 0.
+								this.csvDistance[i] = posDistance >= 0 ? double.Parse(vet[posDistance].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvDistance[i] = 0.0d; }
 							try
 							{
-								this.csvMets[i] = posMets >= 0 ? double.Parse(vet[posMets].Replace(".", ",")) : 0.0d;
+								this.csvMets[i] = posMets >= 0 ? double.Parse(vet[posMets].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvMets[i] = 0.0d; }
 							try
 							{
-								this.csvSpeed[i] = posSpeed >= 0 ? double.Parse(vet[posSpeed].Replace(".", ",")) : 0.0d;
+								this.csvSpeed[i] = posSpeed >= 0 ? double.Parse(vet[posSpeed].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvSpeed[i] = 0.0d; }
 							try
 							{
-								this.csvWork[i] = posWork >= 0 ? double.Parse(vet[posWork].Replace(".", ",")) : 0.0d;
+								this.csvWork[i] = posWork >= 0 ? double.Parse(vet[posWork].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvWork[i] = 0.0d; }
 							try
 							{
-								this.csvDeltaEx[i] = posDeltaEx >= 0 ? double.Parse(vet[posDeltaEx].Replace(".", ",")) : 0.0d;
+								this.csvDeltaEx[i] = posDeltaEx >= 0 ? double.Parse(vet[posDeltaEx].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvDeltaEx[i] = 0.0d; }
 							try
 							{
-								this.csvCalories[i] = posCalories >= 0 ? double.Parse(vet[posCalories].Replace(".", ",")) : 0.0d;
+								this.csvCalories[i] = posCalories >= 0 ? double.Parse(vet[posCalories].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvCalories[i] = 0.0d; }
 							try
 							{
-								this.csvElevation[i] = posElevation >= 0 ? double.Parse(vet[posElevation].Replace(".", ",")) : 0.0d;
+								this.csvElevation[i] = posElevation >= 0 ? double.Parse(vet[posElevation].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvElevation[i] = 0.0d; }
 							try
 							{
-								this.csvBorg[i] = posBorg >= 0 ? double.Parse(vet[posBorg].Replace(".", ",")) : 0.0d;
+								this.csvBorg[i] = posBorg >= 0 ? double.Parse(vet[posBorg].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvBorg[i] = 0.0d; }
 							try
 							{
-								this.csvVO2max[i] = posVO2max >= 0 ? double.Parse(vet[posVO2max].Replace(".", ",")) : 0.0d;
+								this.csvVO2max[i] = posVO2max >= 0 ? double.Parse(vet[posVO2max].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvVO2max[i] = 0.0d; }
 							try
 							{
-								this.csvBpm[i] = posBpm >= 0 ? double.Parse(vet[posBpm].Replace(".", ",")) : 0.0d;
+								this.csvBpm[i] = posBpm >= 0 ? double.Parse(vet[posBpm].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvBpm[i] = 0.0d; }
 							try
 							{
-								this.csvWatt[i] = posWatt >= 0 ? double.Parse(vet[posWatt].Replace(".", ",")) : 0.0d;
+								this.csvWatt[i] = posWatt >= 0 ? double.Parse(vet[posWatt].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvWatt[i] = 0.0d; }
 							try
 							{
-								this.csvRpm[i] = posRpm >= 0 ? double.Parse(vet[posRpm].Replace(".", ",")) : 0.0d;
+								this.csvRpm[i] = posRpm >= 0 ? double.Parse(vet[posRpm].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0d;
 							}
 							catch { this.csvRpm[i] = 0.0d; }
 							//cerco le note che l'operatore ha inserito durante il test

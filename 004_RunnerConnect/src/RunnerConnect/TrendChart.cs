@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Norrozo;
 using System.IO;
 using System.Diagnostics;
@@ -213,11 +214,11 @@ namespace RunnerConnect
 
                             tipoMacchina = infoHeader[2].ToUpper();
                             nomeTest = infoHeader[3];
-                            // Date parts 6, 5 and 4 are written in that reversed order. The result
-                            // is read by DateTime.Parse under the current culture, and it throws
-                            // if it cannot be parsed.
+                            // Date parts 6, 5 and 4 are written in that reversed order, which is
+                            // read as day/month/year under any culture. A date that does not parse
+                            // leaves startTestTime at MinValue, and the file is read all the same.
                             dataTest = String.Format("{0}/{1}/{2} {3}:{4}:{5}", infoHeader[6], infoHeader[5], infoHeader[4], infoHeader[7], infoHeader[8], infoHeader[9]);
-                            startTestTime = DateTime.Parse(dataTest);
+                            DateTime.TryParseExact(dataTest, "d/M/yyyy H:m:s", CultureInfo.InvariantCulture, DateTimeStyles.None, out startTestTime);
 
                             // Line 0 holds the column names and line 1 their units; samples start
                             // at line 2.
@@ -274,10 +275,11 @@ namespace RunnerConnect
                                     csvTimeStr[j] = String.Format("{0:00}:{1:00}:{2:00}", int.Parse(timeStr[0]), int.Parse(timeStr[1]), int.Parse(timeStr[2]));
                                     try
                                     {
-                                        // The dot is swapped for a comma before parsing with the
-                                        // current culture. A value that fails to parse, or a
-                                        // missing column, reads as 0.
-                                        csvDistance[j] = posDistance >= 0 ? double.Parse(datiTest[posDistance].Replace(".", ",")) : 0.0D;
+                                        // A comma is swapped for a dot before parsing with the
+                                        // invariant culture, so both read alike under any culture.
+                                        // A value that fails to parse, or a missing column, reads
+                                        // as 0.
+                                        csvDistance[j] = posDistance >= 0 ? double.Parse(datiTest[posDistance].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -285,7 +287,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvMets[j] = posMets >= 0 ? double.Parse(datiTest[posMets].Replace(".", ",")) : 0.0D;
+                                        csvMets[j] = posMets >= 0 ? double.Parse(datiTest[posMets].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -293,7 +295,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvSpeed[j] = posSpeed >= 0 ? double.Parse(datiTest[posSpeed].Replace(".", ",")) : 0.0D;
+                                        csvSpeed[j] = posSpeed >= 0 ? double.Parse(datiTest[posSpeed].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -301,7 +303,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvWork[j] = posWork >= 0 ? double.Parse(datiTest[posWork].Replace(".", ",")) : 0.0D;
+                                        csvWork[j] = posWork >= 0 ? double.Parse(datiTest[posWork].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -309,7 +311,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvDeltaEx[j] = posDeltaEx >= 0 ? double.Parse(datiTest[posDeltaEx].Replace(".", ",")) : 0.0D;
+                                        csvDeltaEx[j] = posDeltaEx >= 0 ? double.Parse(datiTest[posDeltaEx].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -317,7 +319,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvCalories[j] = posCalories >= 0 ? double.Parse(datiTest[posCalories].Replace(".", ",")) : 0.0D;
+                                        csvCalories[j] = posCalories >= 0 ? double.Parse(datiTest[posCalories].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -325,7 +327,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvElevation[j] = posElevation >= 0 ? double.Parse(datiTest[posElevation].Replace(".", ",")) : 0.0D;
+                                        csvElevation[j] = posElevation >= 0 ? double.Parse(datiTest[posElevation].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -333,7 +335,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvBorg[j] = posBorg >= 0 ? double.Parse(datiTest[posBorg].Replace(".", ",")) : 0.0D;
+                                        csvBorg[j] = posBorg >= 0 ? double.Parse(datiTest[posBorg].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -341,7 +343,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvVO2max[j] = posVO2max >= 0 ? double.Parse(datiTest[posVO2max].Replace(".", ",")) : 0.0D;
+                                        csvVO2max[j] = posVO2max >= 0 ? double.Parse(datiTest[posVO2max].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -349,7 +351,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvBpm[j] = posBpm >= 0 ? double.Parse(datiTest[posBpm].Replace(".", ",")) : 0.0D;
+                                        csvBpm[j] = posBpm >= 0 ? double.Parse(datiTest[posBpm].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -357,7 +359,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvWatt[j] = posWatt >= 0 ? double.Parse(datiTest[posWatt].Replace(".", ",")) : 0.0D;
+                                        csvWatt[j] = posWatt >= 0 ? double.Parse(datiTest[posWatt].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {
@@ -365,7 +367,7 @@ namespace RunnerConnect
                                     }
                                     try
                                     {
-                                        csvRpm[j] = posRpm >= 0 ? double.Parse(datiTest[posRpm].Replace(".", ",")) : 0.0D;
+                                        csvRpm[j] = posRpm >= 0 ? double.Parse(datiTest[posRpm].Replace(",", "."), CultureInfo.InvariantCulture) : 0.0D;
                                     }
                                     catch
                                     {

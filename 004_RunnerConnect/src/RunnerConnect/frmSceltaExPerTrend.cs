@@ -184,7 +184,9 @@ namespace RunnerConnect
                 }
             }
 
-            ListaEx = GetListaEserciziPaziente(Paz);
+            // With every file gone the folder gives null, which is an empty list here.
+            ListaEx = GetListaEserciziPaziente(Paz) ?? new string[0];
+            needRefreshList = true;
             meno20 = UpdateListaEsercizi();
 
         }
@@ -346,14 +348,14 @@ namespace RunnerConnect
             {
                 string[] filePrms;
                 // The extension is removed and the name split on '-'. Fields 4 to 6 give the date
-                // and 7 to 9 give the time. For example, "a-b-c-d-15-03-2014-10-20-30.csv" becomes
-                // "2014/03/15 10:20:30". A name with fewer than ten fields throws and keeps the
-                // fallback date.
+                // and 7 to 9 give the time. For example, "a-b-c-d-2014-03-15-10-20-30.csv" becomes
+                // "15/03/2014 10:20:30". A name with fewer than ten fields, or whose date does not
+                // parse, throws and keeps the fallback date.
                 filePrms = fi.Name.Replace(fi.Extension, "").Split('-');
                 string tmp = string.Format("{0}/{1}/{2} {3}:{4}:{5}", filePrms[6], filePrms[5], filePrms[4],filePrms[7],filePrms[8],filePrms[9]);
 
-                // Parsed with the current culture.
-                dt = DateTime.Parse(tmp);
+                // Parsed as day/month/year under any culture.
+                dt = DateTime.ParseExact(tmp, "d/M/yyyy H:m:s", System.Globalization.CultureInfo.InvariantCulture);
 
             }
             catch
@@ -379,6 +381,7 @@ namespace RunnerConnect
             // The fields are updated before and after the rebuild. This way the pickers are
             // enabled or disabled at once, and the delete button follows the new meno20.
             UpdateVisibleField();
+            needRefreshList = true;
             meno20 = UpdateListaEsercizi();
             UpdateVisibleField();
             if (chkTutti.Checked)
