@@ -58,5 +58,34 @@ namespace Registers.Tests
                 Assert.Equal(typeof(SetupGenerale), app.Seen.Last());
             });
         }
+
+        /// <summary>
+        /// The built-in code opens setup, showing the configured password, and leaves that
+        /// password in place: the next opening asks for it again.
+        /// </summary>
+        [Fact]
+        public void BuiltInCodeOpensSetupAndKeepsTheConfiguredPassword()
+        {
+            Files.Reset(",\"setup_password\":\"1234\"");
+            App.Run(app =>
+            {
+                app.On<SetupPassword>(p => { App.Get<TextBox>(p, "textBoxPassword").Text = "58610"; App.Click(p, "buttonOK"); });
+                app.Setup(f =>
+                {
+                    Assert.Equal("1234", App.Get<TextBox>(f, "textBoxPassword").Text);
+                    App.Click(f, "buttonCancel");
+                });
+                Assert.Equal("1234", app.Engine.SetupPassword);
+
+                app.On<SetupPassword>(p => App.Click(p, "buttonCancel"));
+                app.ClickButton("setupGeneral");
+                app.Done();
+                Assert.Equal(new[] { typeof(SetupPassword), typeof(SetupGenerale), typeof(SetupPassword) }, app.Seen);
+            });
+
+            var read = new RunnerKernel();
+            read.LoadSetup(Files.PathOf("setup.txt"));
+            Assert.Equal("1234", read.SetupPassword);
+        }
     }
 }

@@ -191,6 +191,7 @@ namespace RunnerConnect
 
                 if (readMsg != null && readMsg[0] == 0xD8)
                 {
+                    res = "";
                     res += readMsg[1] != 0 ? Convert.ToChar(readMsg[1]) : ' ';
                     res += readMsg[2] != 0 ? Convert.ToChar(readMsg[2]) : ' ';
                     res += readMsg[3] != 0 ? Convert.ToChar(readMsg[3]) : ' ';
@@ -1279,8 +1280,8 @@ namespace RunnerConnect
                         }
                         else if (spdialog.SelectedPassword == "58610")
                         {
-                            Engine.SetupPassword = "";
-                            SaveGeneralSetup();
+                            // The built-in code opens setup, where a forgotten password can be
+                            // changed; the configured password stays until the user changes it.
                             res = true;
                         }
                     }
