@@ -53,6 +53,45 @@ namespace Registers.Tests
         }
 
         /// <summary>
+        /// With the default filter (active patients), an inactive member stays in the group on
+        /// OK, and a tick made before switching the filter is kept.
+        /// </summary>
+        [Fact]
+        public void GroupKeepsMembersHiddenByTheFilterAndTicksMadeBeforeAFilterChange()
+        {
+            Files.Reset(people: Files.Patient("0001", "Bianchi", "Anna") + Files.Patient("0002", "Verdi", "Paolo", active: false) +
+                Files.Patient("0003", "Neri", "Luca"),
+                groups: "0001;Mattino;0001|0002;\n0002;Sera;0003;\n");
+            App.Run(app =>
+            {
+                app.On<AnagraficaGruppoPazienti>(g =>
+                {
+                    Assert.Equal(new[] { "0001", "0003" }, App.Rows(App.Get<ListView>(g, "listViewPazienti")));
+                    App.Click(g, "buttonOk");
+                });
+                app.On<AnagraficaGruppoPazienti>(g =>
+                {
+                    ListView patients = App.Get<ListView>(g, "listViewPazienti");
+                    patients.Items[0].Checked = true;
+                    App.Get<RadioButton>(g, "rdbTutti").PerformClick();
+                    Assert.Equal(new[] { true, false, true }, patients.Items.Cast<ListViewItem>().Select(i => i.Checked));
+                    App.Click(g, "buttonOk");
+                });
+                app.On<AnagraficaGruppiPazienti>(f =>
+                {
+                    ListView list = App.Get<ListView>(f, "listViewGruppi");
+                    App.Select(list, "0001");
+                    App.Click(f, "buttonEdit");
+                    App.Select(list, "0002");
+                    App.Click(f, "buttonEdit");
+                    App.Click(f, "buttonOk");
+                });
+                app.SetupButton("btnGruppiPazienti");
+            });
+            Assert.Equal("0001;Mattino;0001|0002;\n0002;Sera;0001|0003;\n", File.ReadAllText(Files.PathOf("groups-db.txt")));
+        }
+
+        /// <summary>
         /// OK with no group name shows "Group name is empty." and, back in its loop, the dialog
         /// stays open with the ticked patients; a nameless group would make the save to
         /// groups-db.txt throw.

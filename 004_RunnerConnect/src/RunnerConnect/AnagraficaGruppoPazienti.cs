@@ -35,6 +35,12 @@ namespace RunnerConnect
         /// </summary>
         public string PazientiDaMostrare = "actives";
 
+        /// <summary>
+        /// The members as ticked so far, IDs joined by '|' like EditingGruppo.ListaPazienti; the
+        /// group gets them only on OK.
+        /// </summary>
+        private string listaPazienti = "";
+
         public AnagraficaGruppoPazienti()
         {
             InitializeComponent();
@@ -88,6 +94,7 @@ namespace RunnerConnect
 
             // Filled with the current filter, which starts as "actives" to match rdbAttivi being
             // checked in the designer.
+            listaPazienti = EditingGruppo.ListaPazienti ?? "";
             UpdateListaPazienti(PazientiDaMostrare);
         }
 
@@ -101,6 +108,16 @@ namespace RunnerConnect
                 statoBene = true;
             }
 
+            // The ticks of the rows shown so far are kept before the rows are rebuilt.
+            List<string> ids = new List<string>(listaPazienti.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
+            foreach (ListViewItem item in listViewPazienti.Items)
+            {
+                ids.Remove(item.Text);
+                if (item.Checked)
+                    ids.Add(item.Text);
+            }
+            listaPazienti = String.Join("|", ids.ToArray());
+
             listViewPazienti.Items.Clear();
 
             foreach (Paziente p in Engine.Anagrafica)
@@ -112,8 +129,8 @@ namespace RunnerConnect
                     var i = new ListViewItem(p.ID);
 
                     i.ImageIndex = 0;
-                    // Ticks are rebuilt from EditingGruppo.ListaPazienti, so ticks changed on
-                    // screen are lost when the filter changes before OK.
+                    // Ticks are rebuilt from the members ticked so far, so a filter change keeps
+                    // the ticks changed on screen.
                     i.Checked = IsPatientInGroup(p);
 
                     i.SubItems.Add(p.Cognome);
@@ -134,9 +151,9 @@ namespace RunnerConnect
         {
             // Members are stored as IDs joined by '|', e.g. "P1|P7|P9"; an exact match of the
             // whole ID is needed, so "P1" does not match "P10".
-            if (String.IsNullOrEmpty(EditingGruppo.ListaPazienti))
+            if (String.IsNullOrEmpty(listaPazienti))
                 return false;
-            else if (Array.IndexOf(EditingGruppo.ListaPazienti.Split('|'), p.ID) >= 0)
+            else if (Array.IndexOf(listaPazienti.Split('|'), p.ID) >= 0)
                 return true;
 
             return false;
@@ -149,10 +166,12 @@ namespace RunnerConnect
             // group without a name cannot be saved to groups-db.txt.
             if (!String.IsNullOrEmpty(txtNomeGruppo.Text))
             {
+                // Every patient is listed, with the ticks kept, so that members hidden by the
+                // current filter stay in the group.
+                UpdateListaPazienti("all");
                 if (!String.IsNullOrEmpty(EditingGruppo.NomeGruppo))
                 {
-                    // Builds "A|B|C" from the checked rows only; patients hidden by the current
-                    // filter are dropped from the group.
+                    // Builds "A|B|C" from the checked rows.
                     StringBuilder ids = new StringBuilder();
                     string delimiter = string.Empty;
 
