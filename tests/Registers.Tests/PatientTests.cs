@@ -77,6 +77,79 @@ namespace Registers.Tests
             Assert.Equal(Paziente.CalcolaCardioMax(Paziente.CalcolaEta(new DateTime(1970, 5, 20)), 85), read[1].CardioMax);
         }
 
+        /// <summary>
+        /// Opening a patient who uses the measured FC max shows and keeps the stored cardio
+        /// limits.
+        /// </summary>
+        [Fact]
+        public void PatientUsingMeasuredFCMaxKeepsItsCardioLimitsWhenOpened()
+        {
+            Files.Reset(people: Files.Patient("0001", "Rossi", "Mario", 95, 135).Replace(";False;0;", ";True;150;"));
+            App.Run(app =>
+            {
+                app.On<AnagraficaPaziente>(p =>
+                {
+                    Assert.Equal("95", App.Get<TextBox>(p, "textBoxCardioMin").Text);
+                    Assert.Equal("135", App.Get<TextBox>(p, "textBoxCardioMax").Text);
+                    App.Click(p, "buttonOk");
+                });
+                OpenRegister(app, f =>
+                {
+                    App.Select(App.Get<ListView>(f, "listViewPazienti"), "0001");
+                    App.Click(f, "buttonEdit");
+                    App.Click(f, "buttonOk");
+                });
+            });
+
+            Paziente read = new PazientiOnCSV().LoadFromFile(Files.PathOf("people-db.txt"))[0];
+            Assert.True(read.UseFCReal);
+            Assert.Equal(150, read.FCMaxReal);
+            Assert.Equal(95, read.CardioMin);
+            Assert.Equal(135, read.CardioMax);
+        }
+
+        /// <summary>
+        /// OK with a height that is no number shows it as not valid and keeps the dialog open with
+        /// the patient unchanged; a Cardio Max refused on leaving its box is not stored by OK.
+        /// </summary>
+        [Fact]
+        public void HeightThatIsNoNumberAndRefusedCardioValueAreNotStored()
+        {
+            Files.Reset(people: Files.Patient("0001", "Rossi", "Mario", 95, 135));
+            App.Run(app =>
+            {
+                app.OnMessageBox(DialogResult.OK);
+                app.OnMessageBox(DialogResult.OK);
+                app.On<AnagraficaPaziente>(p =>
+                {
+                    App.Get<TextBox>(p, "textBoxCognome").Text = "Bianchi";
+                    App.Get<TextBox>(p, "textBoxAltezza").Text = "";
+                    App.Click(p, "buttonOk");
+                    Assert.Equal(DialogResult.None, p.DialogResult);
+                    Assert.Equal("Rossi", app.Engine.Anagrafica[0].Cognome);
+
+                    App.Get<TextBox>(p, "textBoxAltezza").Text = "180";
+                    TextBox max = App.Get<TextBox>(p, "textBoxCardioMax");
+                    max.Focus();
+                    max.Text = "300";
+                    App.Get<TextBox>(p, "textBoxNome").Focus();
+                    Assert.Equal(2, app.Seen.Count(t => t == typeof(MessageBox)));
+                    App.Click(p, "buttonOk");
+                });
+                OpenRegister(app, f =>
+                {
+                    App.Select(App.Get<ListView>(f, "listViewPazienti"), "0001");
+                    App.Click(f, "buttonEdit");
+                    App.Click(f, "buttonOk");
+                });
+            });
+
+            Paziente read = new PazientiOnCSV().LoadFromFile(Files.PathOf("people-db.txt"))[0];
+            Assert.Equal("Bianchi", read.Cognome);
+            Assert.Equal(180f, read.Altezza);
+            Assert.Equal(135, read.CardioMax);
+        }
+
         [Fact]
         public void RegisterFiltersByActiveStateAndByName()
         {

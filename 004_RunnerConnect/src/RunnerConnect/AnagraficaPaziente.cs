@@ -229,10 +229,12 @@ namespace RunnerConnect
             this.EditingPaziente.CardioMaxPerc = Paziente.CalcolaCardioMaxPerc(
                this.EditingPaziente.Eta, this.EditingPaziente.CardioMax);
 
-            // Going from unchecked to checked raises CheckedChanged, which runs AggiornaCampiFC.
-            // At this point the birth date picker has not been set yet, so those values use the
-            // age from the picker's current value.
+            // Set without raising CheckedChanged: its AggiornaCampiFC would overwrite the stored
+            // cardio limits, and with the age of the picker's current value, as the birth date is
+            // not set yet. The lines below do the rest of that handler.
+            checkBoxFCMaxReal.CheckedChanged -= checkBoxFCMaxReal_CheckedChanged;
             checkBoxFCMaxReal.Checked = EditingPaziente.UseFCReal;
+            checkBoxFCMaxReal.CheckedChanged += checkBoxFCMaxReal_CheckedChanged;
             textBoxFCMaxReale.Enabled =
                 this.checkBoxFCMaxReal.Checked;
             labelFCMaxReale.Enabled =
@@ -395,6 +397,20 @@ namespace RunnerConnect
         /// <param name="e">Parametro</param>
         private void button1_Click(object sender, EventArgs e)
         {
+            // Height and weight are read before anything is stored: a box that is not a number
+            // is shown as not valid, and the dialog stays open with the patient unchanged.
+            double altezza, peso;
+            if (!Double.TryParse(this.textBoxAltezza.Text, out altezza))
+            {
+                Messaggio(this.textBoxAltezza.Text);
+                return;
+            }
+            if (!Double.TryParse(this.textBoxPeso.Text, out peso))
+            {
+                Messaggio(this.textBoxPeso.Text);
+                return;
+            }
+
             // Equal percentages would fail the strict check below. Max is raised by one, e.g. 70
             // and 70 become 70 and 71.
             if (EditingPaziente.CardioMaxPerc == EditingPaziente.CardioMinPerc)
@@ -413,12 +429,12 @@ namespace RunnerConnect
                 EditingPaziente.ID = this.textBoxID.Text;
                 // Parsed with the current culture, so the decimal separator follows the system
                 // settings.
-                EditingPaziente.Altezza = (float)Convert.ToDouble(this.textBoxAltezza.Text);
+                EditingPaziente.Altezza = (float)altezza;
                 // With nothing selected, SelectedItem is null and ToString throws. The catch then
                 // stores the patient's default unit.
                 try { EditingPaziente.AltezzaUnit = comboBoxHeightUnit.SelectedItem.ToString(); }
                 catch { EditingPaziente.AltezzaUnit = EditingPaziente.DefaultAltezzaUnit(); }
-                EditingPaziente.Peso = (float)Convert.ToDouble(this.textBoxPeso.Text);
+                EditingPaziente.Peso = (float)peso;
                 try { EditingPaziente.PesoUnit = comboBoxWeightUnit.SelectedItem.ToString(); }
                 catch { EditingPaziente.PesoUnit = EditingPaziente.DefaultPesoUnit(); }
 
@@ -426,8 +442,8 @@ namespace RunnerConnect
                 // outside these gives empty text.
                 EditingPaziente.Sesso = comboBoxGender.Text;
                 EditingPaziente.Nascita = this.dateTimePicker1.Value;
-                EditingPaziente.CardioMin = Convert.ToInt32(this.textBoxCardioMin.Text);
-                EditingPaziente.CardioMax = Convert.ToInt32(this.textBoxCardioMax.Text);
+                // CardioMin and CardioMax keep the values the Validating handlers accepted; a
+                // rejected value left in its box is not stored.
 
                 EditingPaziente.Indirizzo = this.textBoxIndirizzo.Text;
                 EditingPaziente.Citta = this.textBoxCitta.Text;
