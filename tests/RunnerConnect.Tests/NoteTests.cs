@@ -31,7 +31,15 @@ namespace RunnerConnect.Tests
                 Assert.Empty(File.ReadAllText(Files.PathOf("peopleNotes-db.txt")));
 
                 app.AssignPatient("COM1", "0001");
-                app.On<NotePaziente>(d => ((Button)d.Controls["btnAddNota"]).PerformClick());
+                // After the editor, the notes stay open and list the added note; OK closes them.
+                app.On<NotePaziente>(d =>
+                {
+                    ((Button)d.Controls["btnAddNota"]).PerformClick();
+                    Assert.Equal(DialogResult.None, d.DialogResult);
+                    Assert.Equal(new[] { "Dolore al ginocchio" },
+                        ((ListView)d.Controls["listViewNote"]).Items.Cast<ListViewItem>().Select(i => i.SubItems[4].Text));
+                    ((Button)d.Controls["buttonOK"]).PerformClick();
+                });
                 app.On<NotaPaziente>(d =>
                 {
                     d.Controls["txtNota"].Text = "Dolore al ginocchio";
@@ -59,6 +67,28 @@ namespace RunnerConnect.Tests
                 app.PumpUntil(() => listed != null, 10000, "the note list was not shown");
                 Assert.Equal(new[] { "0001|Dolore al ginocchio" }, listed);
             });
+        }
+
+        /// <summary>
+        /// The note editor opened without a patient, as its Load allows, closes on OK with text
+        /// typed and files no note.
+        /// </summary>
+        [Fact]
+        public void NoteEditorWithoutPatientClosesOnOkAndFilesNoNote()
+        {
+            Files.Reset();
+            App.Run(app =>
+            {
+                app.On<NotaPaziente>(d =>
+                {
+                    d.Controls["txtNota"].Text = "Dolore al ginocchio";
+                    ((Button)d.Controls["buttonOK"]).PerformClick();
+                });
+                NotaPaziente nota = new NotaPaziente();
+                nota.Engine = app.Engine;
+                Assert.Equal(DialogResult.OK, nota.ShowDialog());
+            });
+            Assert.Empty(File.ReadAllText(Files.PathOf("peopleNotes-db.txt")));
         }
     }
 }

@@ -60,9 +60,9 @@ namespace RunnerConnect
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
-            // An empty note text does nothing here, but the OK button's DialogResult still closes
-            // the dialog with OK.
-            if (txtNota.Text != string.Empty)
+            // An empty note text, or no patient to file the note under, does nothing here, but
+            // the OK button's DialogResult still closes the dialog with OK.
+            if (txtNota.Text != string.Empty && PazienteAttivo != null)
             {
                 try
                 {

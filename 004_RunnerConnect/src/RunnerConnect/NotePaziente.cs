@@ -219,8 +219,8 @@ namespace RunnerConnect
         }
 
         /// <summary>
-        /// This button's DialogResult is OK, so it closes this dialog after the editor returns, and
-        /// that close does not run the save handler.
+        /// This dialog stays open after the editor returns, and lists the added note; its OK then
+        /// saves the notes.
         /// </summary>
         private void btnAddNota_Click(object sender, EventArgs e)
         {
@@ -233,6 +233,7 @@ namespace RunnerConnect
             DialogResult result = notaPaz.ShowDialog();
             if (result == DialogResult.OK)
             {
+                UpdateListaNote();
             }
         }
 
@@ -327,7 +328,6 @@ namespace RunnerConnect
             // 
             // btnAddNota
             // 
-            this.btnAddNota.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnAddNota.Location = new System.Drawing.Point(12, 413);
             this.btnAddNota.Name = "btnAddNota";
             this.btnAddNota.Size = new System.Drawing.Size(121, 23);
