@@ -45,5 +45,24 @@ namespace Registers.Tests
 
             Assert.Equal("COM1;Bike;jogging;4800;\nCOM3;Bike;bike;4800;\n", File.ReadAllText(Files.PathOf("comms.txt")));
         }
+
+        [Fact]
+        public void CancelledAddLeavesTheConnectionsAsTheyWere()
+        {
+            Files.Reset();
+            App.Run(app =>
+            {
+                app.On<SetupMacchinaForm>(m => App.Click(m, "buttonCancel"));
+                app.On<SetupComunicazioni>(f =>
+                {
+                    App.Click(f, "buttonAdd");
+                    Assert.Equal(new[] { "COM1", "COM2" }, App.Rows(App.Get<ListView>(f, "listViewMacchine")));
+                    App.Click(f, "buttonOk");
+                });
+                app.SetupButton("buttonComm");
+            });
+
+            Assert.Equal("COM1;Treadmill;RUN-7410;4800;\nCOM2;Bike;bike;4800;\n", File.ReadAllText(Files.PathOf("comms.txt")));
+        }
     }
 }

@@ -269,8 +269,8 @@ namespace RunnerConnect
 				macchina.Type="Treadmill";
 				macchina.Model="";
 			}
-			// The entry is added before the dialog opens, so it stays in the collection even if
-			// the dialog is cancelled; only the list refresh depends on OK.
+			// The entry is added before the dialog opens, and taken out again if the dialog is
+			// cancelled.
 			Engine.Comunicazioni.Add(macchina);
 			SetupMacchinaForm add=new SetupMacchinaForm();
 			add.Macchina=Engine.Comunicazioni.Last;
@@ -279,6 +279,10 @@ namespace RunnerConnect
 			{
 				UpdateListaMacchine();
 			}			
+			else
+			{
+				Engine.Comunicazioni.RemoveAt(Engine.Comunicazioni.Count-1);
+			}
 		}
 	}
 }
