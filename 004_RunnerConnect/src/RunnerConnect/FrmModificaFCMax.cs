@@ -83,7 +83,7 @@ namespace RunnerConnect
 			//
 			try{
 			// The current maximum is truncated to an integer. If parsing fails the box stays
-			// empty, and OK then does nothing because int.Parse of the old value throws.
+			// empty, and OK then shows the error because int.Parse of the old value throws.
 			txtValoreVecchio.Text=((int)(double.Parse(MainChart.GetMax(ts.csvBpm)))).ToString();
 			}
 			catch{}
@@ -118,7 +118,6 @@ namespace RunnerConnect
             // buttonOk
             // 
             buttonOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            buttonOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             buttonOk.Location = new System.Drawing.Point(482, 19);
             buttonOk.Name = "buttonOk";
             buttonOk.Size = new System.Drawing.Size(75, 26);
@@ -186,8 +185,8 @@ namespace RunnerConnect
 		}
 
 		/// <summary>
-		/// Any exception, from bad input or file I/O, is swallowed, and the dialog still closes
-		/// with OK.
+		/// buttonOk has no DialogResult of its own: an exception, from bad input or file I/O, is
+		/// shown and the dialog stays open instead of closing with OK.
 		/// </summary>
 		void buttonOk_Click(object sender, EventArgs e)
 		{
@@ -214,8 +213,13 @@ namespace RunnerConnect
 						SetBpmLimite(vecchioLimite, nuovoLimite);
 					}
 				}
-				catch{}
+				catch(Exception ex)
+				{
+					MessageBox.Show(ex.Message, Engine.Dictionary.Text("Attention!!!"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					return;
+				}
 			}
+			DialogResult = DialogResult.OK;
 		}
 		
 		/// <summary>
@@ -337,7 +341,8 @@ namespace RunnerConnect
 					sep1="\n";
 				}
 				// Lines are joined with "\n", whatever line endings the file had before.
-				FilesManagement.WriteContentAsFile(nomeFile,sb11.ToString());
+				if(!FilesManagement.WriteContentAsFile(nomeFile,sb11.ToString()))
+					throw new IOException(nomeFile);
 			}
 		}
 
