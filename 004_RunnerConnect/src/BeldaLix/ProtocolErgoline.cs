@@ -334,7 +334,7 @@ namespace BeldaLix
 			
 			resp = SendCommandNoResp(string.Format(cmdIC_TrasmitWatt, strValue));
 			
-			if (resp != null){
+			if (resp == "OK"){
 				return true;
 			}else
 				return false;
@@ -345,7 +345,7 @@ namespace BeldaLix
 			
 			resp = SendCommandNoResp(cmdIC_StartExWithFC);
 			
-			if (resp != null){
+			if (resp == "OK"){
 				return true;
 			}else
 				return false;
@@ -356,7 +356,7 @@ namespace BeldaLix
 			
 			resp = SendCommandNoResp(cmdIC_StartExNoFC);
 			
-			if (resp != null){
+			if (resp == "OK"){
 				return true;
 			}else
 				return false;
@@ -367,7 +367,7 @@ namespace BeldaLix
 			
 			resp = SendCommandNoResp(cmdIC_StartExNoFCMortara);
 			
-			if (resp != null){
+			if (resp == "OK"){
 				return true;
 			}else
 				return false;
@@ -378,7 +378,7 @@ namespace BeldaLix
 			
 			resp = SendCommandNoResp(cmdIC_StopEx);
 			
-			if (resp != null){
+			if (resp == "OK"){
 				return true;
 			}else
 				return false;

@@ -72,14 +72,14 @@ namespace BeldaLix
                 int responsebyte = 0;
                 do
                 {                                                    
-                    // Reads until a carriage return or no data waiting; a reply arriving in pieces
-                    // may be cut short and then returns empty.
+                    // Reads until a carriage return, waiting for a reply that arrives in pieces;
+                    // a silent device times out and the catch returns empty.
                     responsebyte = st.ReadByte();
                     // Replies over 256 bytes overflow the buffer; the catch turns that into an
                     // empty result.
                     bufResp[cnt++] = (byte)responsebyte;
                 }
-                while (st.DataAvailable && responsebyte != 13);
+                while (responsebyte != 13 && responsebyte != -1);
                 st.Close();
                 if (cnt > 0)
                 {
@@ -100,7 +100,8 @@ namespace BeldaLix
         }
 
         /// <summary>
-        /// Returns "" in every case, so the bool wrappers always report true.
+        /// Returns "" once the command is written, or null when the link is down or the write
+        /// fails, so the bool wrappers report false.
         /// </summary>
         public string SendCommandNoRespTCP(String cmd)
         {
@@ -123,7 +124,7 @@ namespace BeldaLix
             }
             catch
             {
-                return "";
+                return null;
             }
             return "";
         }
@@ -171,8 +172,7 @@ namespace BeldaLix
             {                
                 try
                 {
-                    // Always connects on port 3000, whatever port the constructor got.
-                    sok.Connect(ipAddr, 3000);
+                    sok.Connect(epIP);
                     IsConnected = true;
                 }
                 catch
@@ -181,8 +181,6 @@ namespace BeldaLix
                     IsConnected = false;
                 }
             }
-            // IsConnected ends true even when the connect failed.
-            IsConnected = true;
         }
 
         public void CloseSocketTCP()

@@ -210,6 +210,7 @@ namespace BeldaLix
                 {
                     Debug.Print("ERRORE COMUNICAZIONE!!! Porta seriale già aperta da un'altra applicazione!!!!");
                     IsConnected = false;
+                    return;
                 }
             }
             IsConnected = true;

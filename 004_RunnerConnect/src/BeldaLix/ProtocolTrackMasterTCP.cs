@@ -109,13 +109,14 @@ namespace BeldaLix
 
 
         /// <summary>
-        /// Keeps the endpoint but then calls OpenSocketTCP, which builds a new socket whenever sok
-        /// is not null. The passed socket is therefore replaced, not used.
+        /// Keeps the endpoint and its address but then calls OpenSocketTCP, which builds a new
+        /// socket whenever sok is not null. The passed socket is therefore replaced, not used.
         /// </summary>
         public ProtocolTrackMasterTCP(Socket _sender, IPEndPoint _epIP)
         {
             sok = _sender;
             epIP = _epIP;
+            ipAddr = _epIP.Address;
             // Apriamo la COM
             OpenSocketTCP();  
             
@@ -302,9 +303,9 @@ namespace BeldaLix
             {
                 try
                 {
-                    // Connects to the stored address. A failure is swallowed here and only logged,
-                    // so callers learn of it on the next Send.
-                    sok.Connect(ipAddr, 3000);
+                    // Connects to the stored endpoint. A failure is only logged and leaves
+                    // IsConnected false; callers learn of it on the next Send.
+                    sok.Connect(epIP);
                     Debug.Print("Riapro sock:" + ipAddr);
                     IsConnected = true;
                 }
@@ -315,7 +316,6 @@ namespace BeldaLix
                 }
 
             }
-            IsConnected = true;
         }
 
         public void CloseSocketTCP()
@@ -423,9 +423,8 @@ namespace BeldaLix
 
                 }
 
-                // Uses the no-reply send, so rep[0] is 0 after a successful send and the result is
-                // 0xFF. Only a send failure returns null.
-                byte[] rep = this.SendCommandNoRetTCP(this.cmdIC_SetSpeed);
+                // The device acknowledges with 0xB3, read as the reply's status byte.
+                byte[] rep = this.SendCommandTCP(this.cmdIC_SetSpeed, 1);
                 if (null == rep)
                 {
                     return 0xff;
@@ -474,7 +473,7 @@ namespace BeldaLix
 
                 }
 
-                byte[] rep = this.SendCommandNoRetTCP(this.cmdIC_SetElevation);
+                byte[] rep = this.SendCommandTCP(this.cmdIC_SetElevation, 1);
                 if (null == rep)
                 {
                     return 0xff;

@@ -217,9 +217,9 @@ namespace BeldaLix
         {
             // Time is accumulated only once at least 200 ms have passed since the last read.
             // LastReadExTime is then moved forward, so the same interval is not counted twice.
-            if ((DateTime.Now - this.LastReadExTime).Milliseconds >= 200)
+            if ((DateTime.Now - this.LastReadExTime).TotalMilliseconds >= 200)
             {
-                this.ExTime = this.ExTime + new TimeSpan(0, 0, 0, 0, (DateTime.Now - this.LastReadExTime).Milliseconds);
+                this.ExTime = this.ExTime + (DateTime.Now - this.LastReadExTime);
                 this.LastReadExTime = DateTime.Now;
             }
             WriteVariable("Time", string.Format("{0:D2}:{1:D2}:{2:D2}", ExTime.Hours, ExTime.Minutes, ExTime.Seconds));
@@ -478,7 +478,9 @@ namespace BeldaLix
         {
             // Started 0 means a fresh test. The summary is cleared, pause time is reset, and a new
             // empty log is created, so samples from the previous test are dropped. Started 2 means
-            // resuming from a pause, and the time spent paused is added to PauseTime.
+            // resuming from a pause, and the time spent paused is added to PauseTime. Either way
+            // the exercise time counts on from now.
+            this.LastReadExTime = DateTime.Now;
             if (Variables.IntVariable("Started", 0) == 0)
             {
                 WriteVariable("RiepilogoEx", "");
@@ -1032,6 +1034,7 @@ namespace BeldaLix
                         riga += "\n";
 
                     }
+                    stb.Append(riga);
 
                     string directory = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), "TestCSV");
                     directory = Path.Combine(directory, id + "-" + name);

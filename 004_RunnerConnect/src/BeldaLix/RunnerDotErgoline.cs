@@ -118,8 +118,8 @@ namespace BeldaLix
                                 if (!string.IsNullOrEmpty(Tempo))
                                 {
                                     // The bike reports time as four digits, minutes then seconds.
-                                    // Minutes can go past 59, so hours are split off below; for
-                                    // example "7530" gives 1 h 15 min 30 s.
+                                    // Minutes can go past 59, so hours are split off below for the
+                                    // shown time; for example "7530" gives 1 h 15 min 30 s, 4530 s.
                                     string ssTime = Tempo.Substring(2, 2);
                                     string mmTime = Tempo.Substring(0, 2);
                                     int sec = Convert.ToInt32(ssTime);
@@ -130,7 +130,7 @@ namespace BeldaLix
                                         min -= hour * 60;
                                     }
 
-                                    int tempo_sec = sec + 60 * min;
+                                    int tempo_sec = sec + 60 * min + 3600 * hour;
 
                                     // TimeSec adds TimeExOffset for display, while TimeSecReg
                                     // keeps the raw bike time and is the one written to the log.
@@ -491,6 +491,7 @@ namespace BeldaLix
                 {
                     // On resume the load must be sent again, because pausing sent 0 W to the bike.
                     commErgo.IC_TrasmittWatt(Carico);
+                    LastSentWatt = Carico;
                 }
                 base.WriteVariable("Started", "1"); // in ogni caso iniziamo
                 base.WriteVariable("AlarmCardio", "");

@@ -35,7 +35,7 @@ namespace BeldaLix
 			base.OnInstall();
 			if (string.IsNullOrEmpty(tipoBike))
 			{
-				tipoBelt = "R 1";
+				tipoBike = "R 1";
 			}
 			Variables.Add("Type", "Bike");
 			Variables.Add("Model", tipoBike);

@@ -260,6 +260,11 @@ namespace BeldaLix
                                 TickTimeOut = 1;
                                 LastRead = DateTime.Now;                                
                             }                            
+                            else
+                            {
+                                // A bike that was off or unreachable is looked for again.
+                                OpenPort();
+                            }
                         }
                     }
                     else
@@ -498,6 +503,7 @@ namespace BeldaLix
                     if (startedValue == "2")
                     {
                         tcpErgo.IC_TrasmittWatt(wattVal);
+                        LastSentWatt = wattVal;
                     }
                 }
                 WriteVariable("Started", "1");

@@ -714,19 +714,12 @@ namespace BeldaLix
                         player.Play();
                     }
 
-                    // The cast truncates. For example, 5.55 becomes 55, then the value is clamped
-                    // to 0..speedMax.
+                    // The cast truncates. For example, 5.55 becomes 55. DeltaExSet is a percentage
+                    // applied before the clamps, using integer division: 80 with 10 gives 88, and
+                    // with -15 gives 68. Both values are then clamped to their ranges; the LimiteMax
+                    // cap below applies to speed only.
                     int speedOfStep = (int)(speedValue * 10);
-                    speedOfStep = Math.Min(speedOfStep, speedMax);
-                    speedOfStep = Math.Max(speedOfStep, 0);
-
                     int elevationOfStep = (int)(elevationValue * 10);
-                    elevationOfStep = Math.Min(elevationOfStep, elevationMax);
-                    elevationOfStep = Math.Max(elevationOfStep, elevationMin);
-
-                    // DeltaExSet is a percentage applied after the clamps, using integer division.
-                    // For example, 80 with 10 gives 88, and with -15 gives 68. The LimiteMax cap
-                    // below is the only later bound, and it applies to speed only.
                     int intenzone = Variables.IntVariable("DeltaExSet", 0);
                     try
                     {
@@ -734,6 +727,12 @@ namespace BeldaLix
                         elevationOfStep = elevationOfStep + (elevationOfStep * intenzone / 100);
                     }
                     catch { }
+
+                    speedOfStep = Math.Min(speedOfStep, speedMax);
+                    speedOfStep = Math.Max(speedOfStep, 0);
+
+                    elevationOfStep = Math.Min(elevationOfStep, elevationMax);
+                    elevationOfStep = Math.Max(elevationOfStep, elevationMin);
 
                     //LimiteMax
                     int valoreMax = Variables.IntVariable("LimiteMaxSet", 0);

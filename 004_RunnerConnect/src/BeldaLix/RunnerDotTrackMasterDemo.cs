@@ -298,6 +298,7 @@ namespace BeldaLix
 				demoSpeed=0;
 				demoCardio=0;
 				demoElevation=0;
+				demoDistance=0;
 				base.OnStopTest();
 			}
 		}

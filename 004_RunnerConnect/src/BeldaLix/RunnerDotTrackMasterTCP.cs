@@ -95,13 +95,13 @@ namespace BeldaLix
         {
             // Cool-down is requested first so that the belt slows before IC_StopBelt is sent.
             tcpTrack.IC_SetAutoCoolDown();
-            // The deadline is built from time of day, so a wait that crosses midnight ends at
-            // once, because TotalMilliseconds drops back to zero.
-            double timeEnd = 20000 + DateTime.Now.TimeOfDay.TotalMilliseconds;
+            // The deadline is a full date and time, so a wait that crosses midnight still ends
+            // after 20 seconds.
+            DateTime timeEnd = DateTime.Now.AddMilliseconds(20000);
             
             // This loop polls the speed with no pause for up to 20 seconds and leaves as soon as
             // the speed reads 0. A reply that does not parse keeps it polling.
-            while(DateTime.Now.TimeOfDay.TotalMilliseconds < timeEnd)
+            while(DateTime.Now < timeEnd)
             {
                 //ReadVelocita
                 string stringa = tcpTrack.StateReq_CurrActualSpeed();
@@ -268,6 +268,11 @@ namespace BeldaLix
                             catch
                             {
                             }
+                        }
+                        else
+                        {
+                            // A treadmill that was off or unreachable is looked for again.
+                            OpenPort();
                         }
 
                         // Every 5 s the last target speed and elevation are sent again while
@@ -539,8 +544,8 @@ namespace BeldaLix
                 tcpTrack.IC_SetElevation(0);
                 tcpTrack.IC_ResetDistanceTimeEnergy();
                 tcpTrack.IC_SetAutoCoolDown();
-                double timeEnd = 20000 + DateTime.Now.TimeOfDay.TotalMilliseconds;
-                while (DateTime.Now.TimeOfDay.TotalMilliseconds < timeEnd)
+                DateTime timeEnd = DateTime.Now.AddMilliseconds(20000);
+                while (DateTime.Now < timeEnd)
                 {
                     string stringa = tcpTrack.StateReq_CurrActualSpeed();
                     try
@@ -670,22 +675,23 @@ namespace BeldaLix
                     // Protocol values are in whole units; the machine takes tenths. For example,
                     // 5.5 km/h becomes 55 before clamping.
                     int speedValueInt = (int)(speedValue * 10);
-                    speedValueInt = Math.Min(speedValueInt, speedMax);
-                    speedValueInt = Math.Max(speedValueInt, 0);
-
                     int elevationValueInt = (int)(elevationValue * 10);
-                    elevationValueInt = Math.Min(elevationValueInt, elevationMax);
-                    elevationValueInt = Math.Max(elevationValueInt, elevationMin);
 
                     int incPercSpeed = Variables.IntVariable("DeltaExSet", 0);
                     try
                     {
-                        // DeltaExSet scales speed and elevation by a percentage after clamping, so
-                        // the result can go above speedMax. For example, 100 at +10 gives 110.
+                        // DeltaExSet scales speed and elevation by a percentage before clamping, so
+                        // the result stays within speedMax. For example, 100 at +10 gives 110.
                         speedValueInt = speedValueInt + ((speedValueInt * incPercSpeed) / 100);
                         elevationValueInt = elevationValueInt + ((elevationValueInt * incPercSpeed) / 100);
                     }
                     catch { }
+
+                    speedValueInt = Math.Min(speedValueInt, speedMax);
+                    speedValueInt = Math.Max(speedValueInt, 0);
+
+                    elevationValueInt = Math.Min(elevationValueInt, elevationMax);
+                    elevationValueInt = Math.Max(elevationValueInt, elevationMin);
 
                     //Aggiunta 17/11/2015    
                     //LIMITE MASSIMO
@@ -720,9 +726,9 @@ namespace BeldaLix
         public override void OnStopMachine()
         {
             tcpTrack.IC_SetAutoCoolDown();
-            double timeEnd = 20000 + DateTime.Now.TimeOfDay.TotalMilliseconds;
+            DateTime timeEnd = DateTime.Now.AddMilliseconds(20000);
 
-            while (DateTime.Now.TimeOfDay.TotalMilliseconds < timeEnd)
+            while (DateTime.Now < timeEnd)
             {
                 //ReadVelocita
                 string stringa = tcpTrack.StateReq_CurrActualSpeed();
