@@ -241,7 +241,7 @@ namespace RunnerConnect.Tests
                 belt.WriteVariable("SpeedSet", "60");
                 belt.OnStartTest();
             }
-            Assert.True(SpinWait.SpinUntil(() => belt.ReadVariable("Distance") != "", 5000), "no distance run");
+            Assert.True(SpinWait.SpinUntil(() => belt.ReadVariable("Distance") != "000" && belt.ReadVariable("Distance") != "", 5000), "no distance run");
             lock (belt.Variables)
             {
                 belt.OnStopTest();
