@@ -18,6 +18,17 @@ namespace Registers.Tests
             app.Done();
         }
 
+        /// <summary>Opens patient 0001 from the register with Edit, then closes the register with OK.</summary>
+        static void EditPatient0001(App app)
+        {
+            OpenRegister(app, f =>
+            {
+                App.Select(App.Get<ListView>(f, "listViewPazienti"), "0001");
+                App.Click(f, "buttonEdit");
+                App.Click(f, "buttonOk");
+            });
+        }
+
         [Fact]
         public void PatientAddedEditedDeletedIsSavedToPeopleDbAndReadBack()
         {
@@ -93,12 +104,7 @@ namespace Registers.Tests
                     Assert.Equal("135", App.Get<TextBox>(p, "textBoxCardioMax").Text);
                     App.Click(p, "buttonOk");
                 });
-                OpenRegister(app, f =>
-                {
-                    App.Select(App.Get<ListView>(f, "listViewPazienti"), "0001");
-                    App.Click(f, "buttonEdit");
-                    App.Click(f, "buttonOk");
-                });
+                EditPatient0001(app);
             });
 
             Paziente read = new PazientiOnCSV().LoadFromFile(Files.PathOf("people-db.txt"))[0];
@@ -136,12 +142,7 @@ namespace Registers.Tests
                     Assert.Equal(2, app.Seen.Count(t => t == typeof(MessageBox)));
                     App.Click(p, "buttonOk");
                 });
-                OpenRegister(app, f =>
-                {
-                    App.Select(App.Get<ListView>(f, "listViewPazienti"), "0001");
-                    App.Click(f, "buttonEdit");
-                    App.Click(f, "buttonOk");
-                });
+                EditPatient0001(app);
             });
 
             Paziente read = new PazientiOnCSV().LoadFromFile(Files.PathOf("people-db.txt"))[0];
